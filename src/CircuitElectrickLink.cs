@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Marker component for link objects.
+/// </summary>
+public class CircuitElectrickLink : MonoBehaviour 
+{
+	
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Marker component for waypoint objects.
+/// </summary>
+public class CircuitElectrickWayPoint : MonoBehaviour 
+{
+}

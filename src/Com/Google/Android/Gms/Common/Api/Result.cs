@@ -1,0 +1,15 @@
+namespace Com.Google.Android.Gms.Common.Api
+{
+	public interface Result
+	{
+		Status getStatus ();
+	}
+
+	/// <summary>
+	/// R is bound to Result, so onResult can always read a status.
+	/// </summary>
+	public interface ResultCallback<R> where R : Result
+	{
+		void onResult (R result);
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty component: it carries no data or behaviour.
+/// </summary>
+public class MechanicInfantryEditorBakedTerrain : MonoBehaviour 
+{
+
+}

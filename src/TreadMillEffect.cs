@@ -1,0 +1,89 @@
+using UnityEngine;
+
+/// <summary>
+/// Trigger on a belt that gives the hero a sideways force while on it and spins the wheels to
+/// match.
+/// </summary>
+public class TreadMillEffect : MechMonoBehaviour {
+	public MechController currentMechController;
+	public AnimRotateSelf sourceRotate;
+	public AnimRotateSelf receptionRotate;
+	public Transform[] beltTop;
+	public Transform[] beltBot;
+	public float treadMillForce = 5f;
+	
+	void Start()
+	{
+		// Runs before the hero check, so belt visuals are set even without a hero.
+		UpdateAnimationSpeed();
+		
+		if(mechController == null)
+		{
+			return ;
+		}
+		if(sourceRotate == null)
+		{
+			sourceRotate = transform.parent.GetComponent<TreadMill>().source.GetComponent<AnimRotateSelf>();
+		}
+		if(receptionRotate == null)
+		{
+			receptionRotate = transform.parent.GetComponent<TreadMill>().reception.GetComponent<AnimRotateSelf>();
+		}
+		
+		// On death the hero loses the belt force, so it does not carry into the respawn.
+		mechController.OnDeathEvent += delegate{
+			if(mechController == currentMechController)
+			{
+				currentMechController.moveController.treadMillForce = 0;
+				currentMechController.onTreadMill = false;
+				currentMechController = null;
+			}
+		};
+	}
+	
+	public void UpdateAnimationSpeed()
+	{
+		// The sign of -force / 3 sets the belt direction; for example a force of 6 gives -2, so
+		// the top belt sits at 0 degrees and each wheel spins at -1.
+		float sign = treadMillForce / -3f;
+		if(sign > 0)
+		{
+			foreach(Transform t in beltTop)
+				t.localEulerAngles = new Vector3(0,0,180);	
+			foreach(Transform t in beltBot)
+				t.localEulerAngles = new Vector3(0,0,0);
+		}
+		else
+		{
+			foreach(Transform t in beltTop)
+				t.localEulerAngles = new Vector3(0,0,0);	
+			foreach(Transform t in beltBot)
+				t.localEulerAngles = new Vector3(0,0,180);
+		}
+		
+		sourceRotate.SetAnimationSpeed(sign/2);
+		receptionRotate.SetAnimationSpeed(sign/2);
+	}
+
+	void OnTriggerEnter(Collider collider) {
+		MechController mech = collider.GetComponent<MechController>();
+		if(mech != null)
+		{
+			currentMechController = mech;
+			currentMechController.onTreadMill = true;
+			currentMechController.moveController.treadMillForce = treadMillForce;
+		}
+	}
+	
+	void OnTriggerExit(Collider collider) {
+		MechController mech = collider.GetComponent<MechController>();
+		if(mech != null)
+		{
+			// Clears the stored hero, not the exiting one, so two heroes on one belt would share
+			// this state.
+			currentMechController.moveController.treadMillForce = 0;
+			currentMechController.onTreadMill = false;
+			currentMechController = null;
+		}
+	}
+}
