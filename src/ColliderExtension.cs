@@ -10,7 +10,7 @@ public static class ColliderExtension
 	/// Toggles a collider and raises onColliderStateChange. Setting enabled directly notifies no
 	/// listener.
 	/// </summary>
-	public static void SecureEnable(Collider collider, bool enabled)
+	public static void SecureEnable(this Collider collider, bool enabled)
 	{
 		collider.enabled = enabled;
 

@@ -1,6 +1,6 @@
 using UnityEngine;
 using Bengine;
-using Bengine.MeshTools;
+using static Bengine.MeshTools;
 
 /// <summary>
 /// Builds a child mesh that visualises the magnet field over this object's BoxCollider; the mesh

@@ -61,6 +61,7 @@ public class MagnetPlatScript : MechMonoBehaviour {
 	
 	void Start()
 	{
+		GenerateCenterPointsForSound();
 		if(fluxSound != null)
 		{
 			fluxSound.Play(false);

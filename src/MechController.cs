@@ -804,6 +804,7 @@ public class MechController : MonoBehaviour
                 if (bigTVIndex > -1)
                     SavesLoader.data.level.BIGTVunlocked[bigTVIndex] = true;
             });
+            SavesLoader.data.UnlockNextLevel();
             SavesLoader.data.ach_MINITVCOUNT += miniTVIndexUnlockedList.Count;
             SavesLoader.data.ach_BIGTVCOUNT += bigTVIndexUnlockedList.Count;
             AchievementsManager.Instance.CheckMiniTVAch();
@@ -905,6 +906,7 @@ public class MechController : MonoBehaviour
             miniTVFreeSound.Play(true);
             if (!tv.ghostMode)
                 miniTVIndexUnlockedList.Add(tv.miniTVLevelIndex);
+            hud.miniTVScoreCount.AddTV(tv);
         }
 
 

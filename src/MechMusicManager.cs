@@ -129,6 +129,7 @@ public class MechMusicManager : MonoBehaviour
 		else
 		{
 			_instance=this;
+			InitAllMusics(false);
 			FrontMenu.musicCallBack += OnMusicOptionEvent;
 			DontDestroyOnLoad(gameObject);
 		}

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using Bengine;
-using Bengine.MeshTools;
+using static Bengine.MeshTools;
 
 /// <summary>
 /// Full-screen flickering noise overlay that fades in and out through the material's _Opacity.

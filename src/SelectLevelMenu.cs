@@ -244,6 +244,15 @@ public class SelectLevelMenu : MonoBehaviour
 			paralaxFront.localPosition = new Vector3(scrollPosition / scroll.padding * 80, paralaxFront.localPosition.y, paralaxFront.localPosition.z);
 		}
 		lastScrollPosition = scrollabeItem.localPosition.x;
+		
+		// A drag that settles on another world makes it the world in view.
+		if (scroll.selectionTarget != currentWorldView)
+		{
+			currentWorldView = scroll.selectionTarget;
+			ExtandWorldButtons(currentWorldView);
+			if (OnWorldChange != null)
+				OnWorldChange();
+		}
 	}
 	
 	private void BlobOnLevel(int world, int level, bool e)
@@ -321,9 +330,8 @@ public class SelectLevelMenu : MonoBehaviour
 			currentWorldView--;
 			SelectWorld(currentWorldView);
 			
-			// OnWorldChange is invoked without a null check, so it requires at least one
-			// subscriber.
-			OnWorldChange();
+			if (OnWorldChange != null)
+				OnWorldChange();
 		}
 	}
 	
@@ -334,7 +342,8 @@ public class SelectLevelMenu : MonoBehaviour
 			currentWorldView++;
 			SelectWorld(currentWorldView);
 			
-			OnWorldChange();
+			if (OnWorldChange != null)
+				OnWorldChange();
 		}
 	}
 

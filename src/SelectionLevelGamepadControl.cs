@@ -95,6 +95,8 @@ public class SelectionLevelGamepadControl : MonoBehaviour
 
     private void UnloadLevels()
     {
+        // The next world's LoadLevels then selects one of its own buttons.
+        EventSystem.current.firstSelectedGameObject = null;
         foreach (GameObject slbgo in levels)
         {
             // Destroy runs at the end of the frame, so the new components added right afterward

@@ -51,6 +51,7 @@ public class TrendMillSprite : MechMonoBehaviour {
 		if(!m_trendmillUpdated)
 		{
 			m_trendmillUpdated = true;
+			StartCoroutine(UpdateMaterial());
 		}
 	}
 	
