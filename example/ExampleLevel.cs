@@ -138,11 +138,15 @@ public class ExampleLevel
         // The mech: body, death trigger, the four feelers, its sprite's animator and start effect.
         var mechGO = Obj("Mech", new Vector3(0, 1, 0));
         mechGO.layer = mechLayer;
+        mechGO.tag = "Hero";
         var body = mechGO.AddComponent<Rigidbody>();
         body.constraints = RigidbodyConstraints.FreezeRotation | RigidbodyConstraints.FreezePositionZ;
         mech = mechGO.AddComponent<MechController>();
         mech.bodyCollider = mechGO.AddComponent<CapsuleCollider>();
-        mech.deathCollider = mechGO.AddComponent<SphereCollider>();
+        // The death sphere is on a child: a device finds the MechController only on the body.
+        var deathGO = Obj("Death", mechGO.transform.position, mechGO.transform);
+        deathGO.layer = mechLayer;
+        mech.deathCollider = deathGO.AddComponent<SphereCollider>();
         mech.deathCollider.radius = 0.4f;
         mech.deathCollider.isTrigger = true;
         mech.moveController = mechGO.AddComponent<MoveController>();
@@ -179,13 +183,17 @@ public class ExampleLevel
         mech.unlockScreen = unlockScreen;
         mech.pauseMenu = pauseMenu;
 
-        // Touch control: a left-half touch moves the joystick sprite, a right-half touch jumps.
+        // Touch control: a left-half touch moves the joystick sprite, a right-half touch jumps; the
+        // button animators show which is pressed.
         var control = mech.multiTouchControl = mechGO.AddComponent<MechMultiTouchControl>();
         joystickPivot = Obj("JoystickPivot", new Vector3(996, -4, 0), hudGO.transform).transform;
         control.joystickPivot = joystickPivot;
         control.joystick = Obj("Joystick", joystickPivot.position, joystickPivot).AddComponent<SpriteRenderer>();
         control.sprites = new Renderer[0];
         control.cancelingGameObjects = new GameObject[] { pauseButton };
+        control.leftButton = Obj("LeftButton", new Vector3(994, -4, 0), hudGO.transform).AddComponent<Animator>();
+        control.rightButton = Obj("RightButton", new Vector3(998, -4, 0), hudGO.transform).AddComponent<Animator>();
+        control.jumpButton = Obj("JumpButton", new Vector3(1005, -4, 0), hudGO.transform).AddComponent<Animator>();
 
         hud = hudGO.AddComponent<HUDBehaviour>();
         hud.miniTVScoreCount = Counter(hudGO, "MiniTVCounter", new Vector3(995, 4, 0));
@@ -197,6 +205,38 @@ public class ExampleLevel
         hud.pauseButton = pauseButton;
         hud.timerText = timer.AddComponent<TextMesh>();
         mech.hud = hud;
+
+        // Tutorial overlay, off until a tutorial zone shows it: the text typed line by line in its
+        // field, the hands and the screen-half filters. The texts come from LocalizeManager.
+        Obj("LocalizeManager", Vector3.zero).AddComponent<LocalizeManager>();
+        Obj("TutoTextManager", Vector3.zero).AddComponent<TutoTextManager>();
+        var tutoGO = Obj("TutoOverlay", new Vector3(1000, 2, 0), hudGO.transform);
+        tutoGO.SetActive(false);
+        var tuto = mech.tutoOverlay = tutoGO.AddComponent<TutoOverlay>();
+        tuto.textFieldContent = Obj("TextField", tutoGO.transform.position, tutoGO.transform).AddComponent<SpriteRenderer>();
+        tuto.textFieldContent.transform.localScale = new Vector3(14, 2, 1);
+        tuto.textLines = new TextMesh[3];
+        for (int i = 0; i < tuto.textLines.Length; i++)
+        {
+            var line = Obj("TextLine" + i, new Vector3(994, 2.5f - 0.5f * i, 0), tutoGO.transform);
+            line.AddComponent<MeshRenderer>();
+            tuto.textLines[i] = line.AddComponent<TextMesh>();
+            tuto.textLines[i].characterSize = 0.3f;
+        }
+        tuto.JumpHandRenderer = TutoSprite(tutoGO, "JumpHand", new Vector3(1005, -3, 0)).gameObject.AddComponent<CustomAnimBehaviour>();
+        tuto.JumpHandRenderer.spriteR = tuto.JumpHandRenderer.GetComponent<SpriteRenderer>();
+        tuto.validHandRenderer = TutoSprite(tutoGO, "ValidHand", new Vector3(1000, -3, 0)).gameObject.AddComponent<CustomAnimBehaviour>();
+        tuto.validHandRenderer.spriteR = tuto.validHandRenderer.GetComponent<SpriteRenderer>();
+        tuto.leftFilter = TutoSprite(tutoGO, "LeftFilter", new Vector3(995, 0, 1));
+        tuto.rightFilter = TutoSprite(tutoGO, "RightFilter", new Vector3(1005, 0, 1));
+        tuto.limitSprites = new SpriteRenderer[] { TutoSprite(tutoGO, "Limit", new Vector3(1000, 0, 1)) };
+        tuto.sprites = new Renderer[] { tuto.textFieldContent };
+        tuto.textFieldContent.enabled = false;
+        tuto.overlayGuide = new ExtandBar[0];
+        tuto.textButton = Box(tuto.textFieldContent.gameObject, Vector3.one, false);
+        tuto.textButton.enabled = false;
+        tuto.enabled = false;
+        tutoGO.SetActive(true);
 
         // The level: a floor, a wall at its end, a mini TV, a deadly block behind the start and
         // the exit ahead.
@@ -219,6 +259,13 @@ public class ExampleLevel
         go.AddComponent<Rigidbody>();
         Box(go, size, true);
         return go.AddComponent<BodyColliderScript>();
+    }
+
+    static SpriteRenderer TutoSprite(GameObject tutoGO, string name, Vector3 position)
+    {
+        var sprite = Obj(name, position, tutoGO.transform).AddComponent<SpriteRenderer>();
+        sprite.enabled = false;
+        return sprite;
     }
 
     static TvCounterHUD Counter(GameObject hudGO, string name, Vector3 position)

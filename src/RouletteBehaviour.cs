@@ -148,7 +148,7 @@ public class RouletteBehaviour : MonoBehaviour
         // wins.
         for (int i = 0; i < rewardSprites.Length; i++)
         {
-            if (rewardSprites[i] == rouletteSprites[reward])
+            if (rewardSprites[i] == rouletteSprites[reward].sprite)
             {
                 reward = i;
                 break;

@@ -150,9 +150,7 @@ public class SelectLevelMenu : MonoBehaviour
 	private void OnDisable()
 	{
 		InputManager.ClickDownEvent -= OnLocalClickDown;
-		// OnBack is only subscribed without a gamepad, so the removal checks the same condition.
-		if (!GamepadManager.Instance.GamepadConnected)
-			FrontMenu.backCallBack -= OnBack;
+		FrontMenu.backCallBack -= OnBack;
 		FrontMenu.outfitCallBack -= OnOutfit;
 		NavigateWorldMenu.leftCallBack -= DecreaseWorld;
 		NavigateWorldMenu.rightCallBack -= IncreaseWorld;

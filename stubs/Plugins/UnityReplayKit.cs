@@ -1,5 +1,6 @@
 // Stands in for the UnityReplayKit plugin (iOS ReplayKit screen recording): a device service that records nothing.
 using System;
+using System.Collections;
 using UnityEngine;
 
 public class UnityReplayKit : MonoBehaviour
@@ -32,9 +33,15 @@ public class UnityReplayKit : MonoBehaviour
         if (Started != null) Started();
     }
 
-    // The preview is closed at once.
+    // The preview shows for one frame, then the player closes it.
     public void StopRecordingAndShowPreview()
     {
+        StartCoroutine(ClosePreview());
+    }
+
+    IEnumerator ClosePreview()
+    {
+        yield return null;
         if (PreviewCompleted != null) PreviewCompleted();
     }
 }

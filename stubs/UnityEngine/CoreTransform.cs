@@ -83,9 +83,9 @@ namespace UnityEngine
             position = point + q * (position - point);
             rotation = Quaternion.Normalize(q * rotation);
         }
-        // Old API: turns about a world axis through the object's own position, angle in degrees.
+        // Old API: turns about a world axis through the object's own position, angle in radians (as Unity's native call).
         [Obsolete("use Transform.Rotate instead.")]
-        public void RotateAround(Vector3 axis, float angle) => rotation = Quaternion.Normalize(Quaternion.AngleAxis(angle, axis) * rotation);
+        public void RotateAround(Vector3 axis, float angle) => rotation = Quaternion.Normalize(Quaternion.AngleAxis(angle * Mathf.Rad2Deg, axis) * rotation);
 
         public void LookAt(Transform target) => LookAt(target.position, Vector3.up);
         public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);

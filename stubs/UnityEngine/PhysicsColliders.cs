@@ -62,7 +62,8 @@ namespace UnityEngine
         public Vector3 center = Vector3.zero;
         public Vector3 size = Vector3.one;
         internal override Vector3 LocalCenter => center;
-        internal override Vector3 LocalExtents(Vector3 s) => Vector3.Scale(size * 0.5f, s);
+        // A negative size counts as positive, as Unity forces it.
+        internal override Vector3 LocalExtents(Vector3 s) => Vector3.Scale(new Vector3(Math.Abs(size.x), Math.Abs(size.y), Math.Abs(size.z)) * 0.5f, s);
     }
 
     public class SphereCollider : Collider
