@@ -25,6 +25,26 @@ public class AchievementsManager : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// The id field of each achievement number, the same name in AchievementGPID and
+    /// AchievementGameCenter.
+    /// </summary>
+    public static readonly string[] achievementFields =
+    {
+        "achievement_mecha", "achievement_mecha_girl", "achievement_catwomech", "achievement_datemechbayo",
+        "achievement_ironmech", "achievement_wazowski", "achievement_solidmech", "achievement_mecha_love",
+        "achievement_frog", "achievement_locust", "achievement_kangaroo", "achievement_monkey",
+        "achievement_tarzan", "achievement_boom", "achievement_human_cannonball", "achievement_firefighter",
+        "achievement_pickachu_", "achievement_56k", "achievement_adsl", "achievement_optical_fiber",
+        "achievement_ninja", "achievement_the_sixth_sense", "achievement_tireless", "achievement_addict",
+        "achievement_victim", "achievement_suicidal", "achievement_psychopath", "achievement_tenacious",
+        "achievement_resistant", "achievement_masochist", "achievement_rescue_worker",
+        "achievement_collector", "achievement_greed", "achievement_hero", "achievement_superhero",
+        "achievement_conquerant", "achievement_you_are_a_star", "achievement_immortal",
+        "achievement_tic_tac", "achievement_daredevil", "achievement_nosy", "achievement_acrobat",
+        "achievement_rookie_rider", "achievement_rider"
+    };
+
     public PLATFORM platform;
     public ServiceConnectAbstract service;
 

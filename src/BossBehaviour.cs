@@ -199,6 +199,7 @@ public class BossBehaviour : MechMonoBehaviour
 	{
 		StopCoroutine("depop");
 		StopCoroutine("pop");
+		StopCoroutine("speedBoost");
 		_transform.position = startPosition;
 		rayList.Clear();
 		currentRay = null;
@@ -217,6 +218,8 @@ public class BossBehaviour : MechMonoBehaviour
 	public void PopBoss(Vector3 spawn)
 	{
 		_transform.position = spawn;
+		// A mech re-entering the trigger during the warning restarts the pop rather than doubling it.
+		StopCoroutine("pop");
 		StartCoroutine("pop");
 	}
 
@@ -304,14 +307,13 @@ public class BossBehaviour : MechMonoBehaviour
 		}
 		isSpawn = true;
 		// The boost is temporary and is removed after popSpeedBoostDuration.
-		StartCoroutine(speedBoost());
+		StartCoroutine("speedBoost");
 	}
 
 	private IEnumerator speedBoost()
 	{
 		moveSpeedBase += popSpeedBoost;
 		yield return new WaitForSeconds(popSpeedBoostDuration);
-		// The subtraction only holds if nothing reset moveSpeedBase during the wait.
 		moveSpeedBase -= popSpeedBoost;
 	}
 	/// <summary>

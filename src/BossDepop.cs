@@ -183,9 +183,8 @@ public class BossDepop : MechMonoBehaviour
 			boss.DepopBoss(this, isHorizontal);
 		
 		MechController mech = collider.transform.gameObject.GetComponent<MechController>();
-		// The activation runs only while the portal object is inactive, so re-entering does not
-		// replay it.
-		if (mech == mechController && !portal.activeSelf)
+		// The activation runs only while the flux tiles are off, so re-entering does not replay it.
+		if (mech == mechController && !portals.activeSelf)
 		{
 			source1.SetTrigger("Activation");
 			source2.SetTrigger("Activation");		
