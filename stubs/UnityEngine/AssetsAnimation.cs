@@ -17,7 +17,6 @@ namespace UnityEngine
         internal List<Binding> bindings = new List<Binding>();
         public bool legacy;
         public WrapMode wrapMode;
-        public float frameRate = 60f;
 
         // The time of the last key of its curves.
         public float length
@@ -39,8 +38,6 @@ namespace UnityEngine
             if (curve != null)
                 bindings.Add(new Binding { path = relativePath, type = type, property = propertyName, curve = curve });
         }
-
-        public void ClearCurves() { bindings.Clear(); }
     }
 
     public class AnimationState
@@ -49,7 +46,6 @@ namespace UnityEngine
         public AnimationClip clip;
         public float time;
         public float speed = 1f;
-        public float weight = 1f;
         public bool enabled;
         public WrapMode wrapMode;
 
@@ -66,8 +62,6 @@ namespace UnityEngine
     // the transforms: localPosition / localEulerAngles (or localEulerAnglesRaw) / localScale .x .y .z.
     public class Animation : Behaviour
     {
-        public AnimationClip clip;
-        public bool playAutomatically = true;
         public WrapMode wrapMode;
         List<AnimationState> states = new List<AnimationState>();
 
@@ -76,28 +70,12 @@ namespace UnityEngine
             get { return states.Find(s => s.name == name); }
         }
 
-        public bool isPlaying { get { return states.Exists(s => s.enabled); } }
-
-        public bool IsPlaying(string name)
-        {
-            var s = this[name];
-            return s != null && s.enabled;
-        }
-
         public int GetClipCount() { return states.Count; }
 
         public void AddClip(AnimationClip clip, string newName)
         {
             states.RemoveAll(s => s.name == newName);
             states.Add(new AnimationState { name = newName, clip = clip, wrapMode = clip.wrapMode });
-        }
-
-        // Plays the default clip.
-        public bool Play()
-        {
-            if (clip == null) return false;
-            if (this[clip.name] == null) AddClip(clip, clip.name);
-            return Play(clip.name);
         }
 
         // Starts the named state from its current time and stops the others.
@@ -109,12 +87,6 @@ namespace UnityEngine
                 if (s != state) { s.enabled = false; s.time = 0f; }
             state.enabled = true;
             return true;
-        }
-
-        // Stops every state and rewinds it.
-        public void Stop()
-        {
-            foreach (var s in states) { s.enabled = false; s.time = 0f; }
         }
 
         protected internal override void OnHostUpdate()
@@ -137,7 +109,7 @@ namespace UnityEngine
                     t = Math.Clamp(t, 0f, len);
                 }
                 Sample(s.clip, t);
-                // A Once/Clamp clip stops at its end and rewinds.
+                // A clip in Default mode (Unity's Once) stops at its end and rewinds.
                 if (ended) { s.enabled = false; s.time = 0f; }
             }
         }

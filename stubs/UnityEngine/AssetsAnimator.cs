@@ -12,9 +12,6 @@ namespace UnityEngine
     {
         public int fullPathHash;
         public int shortNameHash;
-        public int nameHash;
-        public float normalizedTime;
-        public float length;
 
         // Matches the full path ("Layer.State") or the short state name, as Unity does.
         public bool IsName(string name)
@@ -25,8 +22,7 @@ namespace UnityEngine
     }
 
     // A plain state machine: Play(state) enters that state, and SetTrigger(name) both sets the trigger
-    // (kept set until ResetTrigger) and enters the state of the same name. States have no clip data, so
-    // their length is 1 s and normalizedTime grows with time * speed.
+    // (kept set) and enters the state of the same name.
     public class Animator : Behaviour
     {
         public float speed = 1f;
@@ -34,18 +30,14 @@ namespace UnityEngine
 
         Dictionary<string, bool> bools = new Dictionary<string, bool>();
         Dictionary<string, float> floats = new Dictionary<string, float>();
-        Dictionary<string, int> ints = new Dictionary<string, int>();
         HashSet<string> triggers = new HashSet<string>();
         string state = "Base Layer.Entry";
-        float stateTime;
 
         public void SetBool(string name, bool value) { bools[name] = value; }
         // A set trigger reads true through GetBool, as in Unity.
         public bool GetBool(string name) { return bools.TryGetValue(name, out bool v) ? v : triggers.Contains(name); }
         public void SetFloat(string name, float value) { floats[name] = value; }
         public float GetFloat(string name) { return floats.TryGetValue(name, out float v) ? v : 0f; }
-        public void SetInteger(string name, int value) { ints[name] = value; }
-        public int GetInteger(string name) { return ints.TryGetValue(name, out int v) ? v : 0; }
 
         public void SetTrigger(string name)
         {
@@ -53,15 +45,12 @@ namespace UnityEngine
             Play(name);
         }
 
-        public void ResetTrigger(string name) { triggers.Remove(name); }
-
         // stateName is "State" (on the base layer) or a full "Layer.State" path.
         public void Play(string stateName) { Play(stateName, -1); }
 
         public void Play(string stateName, int layer)
         {
             state = stateName.Contains('.') ? stateName : "Base Layer." + stateName;
-            stateTime = 0f;
         }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
@@ -71,16 +60,8 @@ namespace UnityEngine
             return new AnimatorStateInfo
             {
                 fullPathHash = full,
-                nameHash = full,
-                shortNameHash = StringToHash(shortName),
-                normalizedTime = stateTime,
-                length = 1f
+                shortNameHash = StringToHash(shortName)
             };
-        }
-
-        protected internal override void OnHostUpdate()
-        {
-            stateTime += Time.deltaTime * speed;
         }
 
         // CRC-32 of the UTF-8 name, as Unity's hash.

@@ -4,19 +4,16 @@ namespace UnityEngine
     public class AudioClip : Object
     {
         public float length;
-        public int samples;
     }
 
     public static class AudioListener
     {
         // A paused listener holds every source's time except those with ignoreListenerPause.
         public static bool pause;
-        public static float volume = 1f;
 
         internal static void ResetState()
         {
             pause = false;
-            volume = 1f;
         }
     }
 
@@ -26,10 +23,7 @@ namespace UnityEngine
         public float volume = 1f;
         public float pitch = 1f;
         public bool loop;
-        public bool mute;
         public bool playOnAwake = true;
-        public float spatialBlend;
-        public int priority = 128;
         public bool ignoreListenerPause;
         public float time;
         bool playing;
@@ -43,12 +37,6 @@ namespace UnityEngine
             time = 0f;
             playing = true;
         }
-
-        public void Play(ulong delay) { Play(); }
-
-        // A one-shot mixes over the source without touching its clip, time or state.
-        public void PlayOneShot(AudioClip clip) { }
-        public void PlayOneShot(AudioClip clip, float volumeScale) { }
 
         public void Pause() { playing = false; }
 
@@ -74,6 +62,5 @@ namespace UnityEngine
     public class AudioLowPassFilter : Behaviour
     {
         public float cutoffFrequency = 5000f;
-        public float lowpassResonanceQ = 1f;
     }
 }

@@ -9,9 +9,6 @@ namespace UnityEngine
         Material _material;
         bool _instanced;
 
-        // Nothing culls in the stand-in: a renderer is visible while enabled.
-        public bool isVisible { get { return enabled; } }
-
         public Material sharedMaterial
         {
             get { return _material; }
@@ -32,12 +29,6 @@ namespace UnityEngine
                 return _material;
             }
             set { _material = value; _instanced = true; }
-        }
-
-        public Material[] materials
-        {
-            get { return new[] { material }; }
-            set { material = value != null && value.Length > 0 ? value[0] : null; }
         }
 
         // World box: the drawn shape's local box (see LocalBounds) scaled by the transform chain and
@@ -67,8 +58,6 @@ namespace UnityEngine
     {
         public Sprite sprite;
         public Color color = Color.white;
-        public bool flipX;
-        public bool flipY;
 
         internal override Bounds LocalBounds()
         {
@@ -105,18 +94,11 @@ namespace UnityEngine
         }
     }
 
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-
-    public enum TextAlignment { Left, Center, Right }
-
     public class TextMesh : Component
     {
         public string text = "";
-        public Color color = Color.white;
         public int fontSize;
         public float characterSize = 1f;
-        public TextAnchor anchor;
-        public TextAlignment alignment;
 
         // The text's box before scaling: one em is characterSize (times fontSize / 10 when a font size
         // is set); a character is half an em wide and a line one em tall.
@@ -133,40 +115,23 @@ namespace UnityEngine
     public class ParticleSystem : Component
     {
         public bool isPlaying;
-        public bool isPaused;
-        public int particleCount;
 
-        // withChildren also plays (stops, pauses) the particle systems of the child objects.
+        // withChildren also plays the particle systems of the child objects.
         public void Play(bool withChildren = true)
         {
-            foreach (var p in Family(withChildren)) { p.isPlaying = true; p.isPaused = false; }
-        }
-
-        public void Stop(bool withChildren = true)
-        {
-            foreach (var p in Family(withChildren)) { p.isPlaying = false; p.isPaused = false; }
-        }
-
-        public void Pause(bool withChildren = true)
-        {
-            foreach (var p in Family(withChildren)) { p.isPlaying = false; p.isPaused = true; }
+            foreach (var p in Family(withChildren)) p.isPlaying = true;
         }
 
         ParticleSystem[] Family(bool withChildren)
         {
             return withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this };
         }
-        public void Emit(int count) { particleCount += count; }
-        public void Clear() { particleCount = 0; }
     }
 
     // The legacy emitter: emits while emit is true.
     public class ParticleEmitter : Component
     {
         public bool emit = true;
-        public int particleCount;
-
-        public void Emit() { particleCount++; }
     }
 
     // Editor drawing: the calls are accepted and draw nothing.
@@ -175,10 +140,7 @@ namespace UnityEngine
         public static Color color = Color.white;
 
         public static void DrawCube(Vector3 center, Vector3 size) { }
-        public static void DrawWireCube(Vector3 center, Vector3 size) { }
         public static void DrawLine(Vector3 from, Vector3 to) { }
         public static void DrawSphere(Vector3 center, float radius) { }
-        public static void DrawWireSphere(Vector3 center, float radius) { }
-        public static void DrawIcon(Vector3 center, string name) { }
     }
 }

@@ -1,6 +1,5 @@
 // Stand-in for Unity: Camera (projection math from the camera's transform and the screen size).
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -10,10 +9,7 @@ namespace UnityEngine
         public float orthographicSize = 5f;
         public float fieldOfView = 60f;
         public float nearClipPlane = 0.3f;
-        public float farClipPlane = 1000f;
-        public float depth;
         public int cullingMask = -1;
-        public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
         float m_Aspect;
 
         // The first enabled camera on an active object tagged "MainCamera".
@@ -24,16 +20,6 @@ namespace UnityEngine
                 foreach (Camera c in FindObjectsOfType<Camera>())
                     if (c.m_Enabled && c.CompareTag("MainCamera")) return c;
                 return null;
-            }
-        }
-        public static Camera[] allCameras
-        {
-            get
-            {
-                var list = new List<Camera>();
-                foreach (Camera c in FindObjectsOfType<Camera>())
-                    if (c.m_Enabled) list.Add(c);
-                return list.ToArray();
             }
         }
 

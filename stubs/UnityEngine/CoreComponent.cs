@@ -1,5 +1,4 @@
-// Stand-in for Unity: Component, Behaviour, MonoBehaviour (coroutines, Invoke) and the yield instructions.
-using System;
+// Stand-in for Unity: Component, Behaviour, MonoBehaviour (coroutines) and the yield instructions.
 using System.Collections;
 using System.Collections.Generic;
 
@@ -19,26 +18,12 @@ namespace UnityEngine
         public string tag { get => m_GameObject.tag; set => m_GameObject.tag = value; }
         public bool CompareTag(string tag) => m_GameObject.tag == tag;
 
-        public Component GetComponent(Type type) => m_GameObject.GetComponent(type);
         public T GetComponent<T>() => m_GameObject.GetComponent<T>();
-        public Component GetComponent(string type) => m_GameObject.GetComponent(type);
-        public Component[] GetComponents(Type type) => m_GameObject.GetComponents(type);
         public T[] GetComponents<T>() => m_GameObject.GetComponents<T>();
-        public Component GetComponentInChildren(Type type) => m_GameObject.GetComponentInChildren(type);
         public T GetComponentInChildren<T>() => m_GameObject.GetComponentInChildren<T>();
         public T GetComponentInChildren<T>(bool includeInactive) => m_GameObject.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>() => m_GameObject.GetComponentsInChildren<T>();
         public T[] GetComponentsInChildren<T>(bool includeInactive) => m_GameObject.GetComponentsInChildren<T>(includeInactive);
-        public Component GetComponentInParent(Type type) => m_GameObject.GetComponentInParent(type);
-        public T GetComponentInParent<T>() => m_GameObject.GetComponentInParent<T>();
-
-        public void SendMessage(string methodName) => m_GameObject.SendMessage(methodName);
-        public void SendMessage(string methodName, object value) => m_GameObject.SendMessage(methodName, value);
-        public void SendMessage(string methodName, SendMessageOptions options) => m_GameObject.SendMessage(methodName, options);
-        public void SendMessage(string methodName, object value, SendMessageOptions options) => m_GameObject.SendMessage(methodName, value, options);
-        public void BroadcastMessage(string methodName) => m_GameObject.BroadcastMessage(methodName);
-        public void BroadcastMessage(string methodName, object parameter) => m_GameObject.BroadcastMessage(methodName, parameter);
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) => m_GameObject.BroadcastMessage(methodName, parameter, options);
 
         // Called by the host once a frame for each component of an active object (Behaviours only when enabled).
         protected internal virtual void OnHostUpdate() { }
@@ -74,20 +59,9 @@ namespace UnityEngine
             object r = m.Invoke(this, m.GetParameters().Length == 0 ? null : new[] { value });
             return r is IEnumerator e ? StubHost.StartCoroutine(this, e, methodName) : null;
         }
-        public void StopCoroutine(IEnumerator routine) => StubHost.StopCoroutines(this, c => c.routine == routine);
-        public void StopCoroutine(Coroutine routine) => StubHost.StopCoroutines(this, c => c == routine);
         // Like Unity, only stops coroutines started by name.
         public void StopCoroutine(string methodName) => StubHost.StopCoroutines(this, c => c.methodName == methodName);
         public void StopAllCoroutines() => StubHost.StopCoroutines(this, c => true);
-
-        public void Invoke(string methodName, float time) => StubHost.invokes.Add(new StubHost.InvokeCall { owner = this, method = methodName, due = Time.timeD + time, rate = -1 });
-        public void InvokeRepeating(string methodName, float time, float repeatRate) => StubHost.invokes.Add(new StubHost.InvokeCall { owner = this, method = methodName, due = Time.timeD + time, rate = repeatRate });
-        public void CancelInvoke() => StubHost.invokes.RemoveAll(i => (object)i.owner == this);
-        public void CancelInvoke(string methodName) => StubHost.invokes.RemoveAll(i => (object)i.owner == this && i.method == methodName);
-        public bool IsInvoking() => StubHost.invokes.Exists(i => (object)i.owner == this);
-        public bool IsInvoking(string methodName) => StubHost.invokes.Exists(i => (object)i.owner == this && i.method == methodName);
-
-        public static void print(object message) => Debug.Log(message);
     }
 
     public class YieldInstruction { }
@@ -131,6 +105,5 @@ namespace UnityEngine
         public bool isDone { get; internal set; }
         public float progress { get; internal set; }
         public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
     }
 }

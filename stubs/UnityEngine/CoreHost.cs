@@ -9,7 +9,7 @@ namespace UnityEngine
 {
     public static class Time
     {
-        internal static double timeD, unscaledD, levelLoadD;
+        internal static double timeD, unscaledD;
         internal static bool inFixed;
 
         public static float time => (float)timeD;
@@ -19,12 +19,10 @@ namespace UnityEngine
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; internal set; }
-        public static float realtimeSinceStartup => (float)unscaledD;
-        public static float timeSinceLevelLoad => (float)(timeD - levelLoadD);
 
         internal static void ResetState()
         {
-            timeD = unscaledD = levelLoadD = 0;
+            timeD = unscaledD = 0;
             inFixed = false;
             unscaledDeltaTime = 0.02f;
             fixedDeltaTime = 0.02f;
@@ -38,11 +36,8 @@ namespace UnityEngine
         public static List<string> sceneNames = new List<string>();
         public static Dictionary<string, Action> sceneBuilders = new Dictionary<string, Action>();
 
-        internal class InvokeCall { public MonoBehaviour owner; public string method; public double due; public float rate; }
-
         internal static readonly List<GameObject> objects = new List<GameObject>();   // the scene's objects, creation order
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
-        internal static readonly List<InvokeCall> invokes = new List<InvokeCall>();
         internal static readonly List<(Object obj, double due)> pendingDestroy = new List<(Object, double)>();
         internal static readonly List<AsyncOperation> loads = new List<AsyncOperation>();
         internal static bool inFrame;
@@ -71,7 +66,6 @@ namespace UnityEngine
                 }
                 RunStarts();
                 Broadcast("Update");
-                TickInvokes();
                 TickCoroutines(Coroutine.Wait.Frame);
                 foreach (GameObject go in objects.ToArray())
                 {
@@ -177,7 +171,6 @@ namespace UnityEngine
                 if (!go.destroyed && (object)go.m_Transform.m_Parent == null && !go.dontDestroyOnLoad) DestroyNow(go);
             Application.loadedLevel = index;
             Application.loadedLevelName = name;
-            Time.levelLoadD = Time.timeD;
             if (name != null && sceneBuilders.TryGetValue(name, out Action build)) build();
             foreach (MonoBehaviour mb in LiveBehaviours())
                 if (Live(mb)) Call(mb, "OnLevelWasLoaded", index);
@@ -298,10 +291,9 @@ namespace UnityEngine
         {
             if (mb.awoken) Call(mb, "OnDestroy");
             StopCoroutines(mb, co => true);
-            invokes.RemoveAll(i => (object)i.owner == mb);
         }
 
-        // ---- Coroutines and Invoke ----
+        // ---- Coroutines ----
 
         internal static Coroutine StartCoroutine(MonoBehaviour mb, IEnumerator routine, string methodName)
         {
@@ -402,17 +394,6 @@ namespace UnityEngine
             }
         }
 
-        static void TickInvokes()
-        {
-            foreach (InvokeCall i in invokes.ToArray())
-            {
-                if (!invokes.Contains(i) || Time.timeD + 1e-5 < i.due) continue;
-                if (i.rate > 0f) i.due += i.rate;
-                else invokes.Remove(i);
-                Call(i.owner, i.method);
-            }
-        }
-
         // ---- Reset ----
 
         static List<MethodInfo> resetters;
@@ -426,12 +407,11 @@ namespace UnityEngine
                 if (!go.destroyed && (object)go.m_Transform.m_Parent == null) DestroyNow(go);
             objects.Clear();
             coroutines.Clear();
-            invokes.Clear();
             pendingDestroy.Clear();
             loads.Clear();
 
             // Every engine class with state has an internal static ResetState() (Time, Input, Screen,
-            // Application, PlayerPrefs, Resources, Physics, Random, Social, ...).
+            // Application, Resources, Physics, Random, Social, ...).
             resetters ??= typeof(Object).Assembly.GetTypes()
                 .Select(t => t.GetMethod("ResetState", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null))
                 .Where(m => m != null).ToList();

@@ -15,7 +15,6 @@ namespace UnityEngine
         internal bool destroyed;
 
         public virtual string name { get => m_Name; set => m_Name = value; }
-        public int GetInstanceID() => m_InstanceID;
         public override string ToString() => name + " (" + GetType().FullName + ")";
 
         // A destroyed object compares equal to null, as in Unity.
@@ -37,7 +36,6 @@ namespace UnityEngine
             if (!IsNull(obj)) StubHost.pendingDestroy.Add((obj, Time.timeD + t));
         }
         public static void DestroyImmediate(Object obj) => StubHost.DestroyNow(obj);
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) => StubHost.DestroyNow(obj);
 
         public static void DontDestroyOnLoad(Object target)
         {
@@ -74,12 +72,8 @@ namespace UnityEngine
 
         public static Object Instantiate(Object original) => Clone(original, null, false, false, default, default);
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Clone(original, null, false, true, position, rotation);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) => Clone(original, parent, true, true, position, rotation);
-        public static Object Instantiate(Object original, Transform parent) => Clone(original, parent, false, false, default, default);
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) => Clone(original, parent, instantiateInWorldSpace, false, default, default);
         public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Instantiate((Object)original, position, rotation);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Instantiate((Object)original, parent);
 
         // A GameObject (or a component's GameObject) is copied with its children and components; references
         // into the copied hierarchy are remapped to the copy. Other objects are copied field by field.

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum Space { World = 0, Self = 1 }
+    public enum Space { Self = 1 }
 
     public class Transform : Component, IEnumerable
     {
@@ -51,23 +51,11 @@ namespace UnityEngine
             if ((object)m_Parent != null) p = m_Parent.InverseTransformPoint(p);
             return DivideSafe(Quaternion.Inverse(m_LocalRotation) * (p - m_LocalPosition), m_LocalScale);
         }
-        public Vector3 TransformDirection(Vector3 d) => rotation * d;
-        public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
 
         // A zero scale axis maps to 0, as Unity's safe inverse does.
         static Vector3 DivideSafe(Vector3 v, Vector3 s) =>
             new Vector3(s.x == 0f ? 0f : v.x / s.x, s.y == 0f ? 0f : v.y / s.y, s.z == 0f ? 0f : v.z / s.z);
 
-        public void Translate(Vector3 translation) => Translate(translation, Space.Self);
-        public void Translate(Vector3 translation, Space relativeTo) =>
-            position += relativeTo == Space.World ? translation : TransformDirection(translation);
-        public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z), Space.Self);
-        public void Translate(float x, float y, float z, Space relativeTo) => Translate(new Vector3(x, y, z), relativeTo);
-
-        public void Rotate(Vector3 eulers) => Rotate(eulers, Space.Self);
-        public void Rotate(Vector3 eulers, Space relativeTo) => ApplyRotation(Quaternion.Euler(eulers), relativeTo);
-        public void Rotate(float xAngle, float yAngle, float zAngle) => Rotate(new Vector3(xAngle, yAngle, zAngle), Space.Self);
-        public void Rotate(float xAngle, float yAngle, float zAngle, Space relativeTo) => Rotate(new Vector3(xAngle, yAngle, zAngle), relativeTo);
         public void Rotate(Vector3 axis, float angle) => Rotate(axis, angle, Space.Self);
         public void Rotate(Vector3 axis, float angle, Space relativeTo) => ApplyRotation(Quaternion.AngleAxis(angle, axis), relativeTo);
 
@@ -77,26 +65,11 @@ namespace UnityEngine
             else rotation = Quaternion.Normalize(q * rotation);
         }
 
-        public void RotateAround(Vector3 point, Vector3 axis, float angle)
-        {
-            Quaternion q = Quaternion.AngleAxis(angle, axis);
-            position = point + q * (position - point);
-            rotation = Quaternion.Normalize(q * rotation);
-        }
         // Old API: turns about a world axis through the object's own position, angle in radians (as Unity's native call).
         [Obsolete("use Transform.Rotate instead.")]
         public void RotateAround(Vector3 axis, float angle) => rotation = Quaternion.Normalize(Quaternion.AngleAxis(angle * Mathf.Rad2Deg, axis) * rotation);
 
-        public void LookAt(Transform target) => LookAt(target.position, Vector3.up);
-        public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);
-        public void LookAt(Vector3 worldPosition, Vector3 worldUp)
-        {
-            Vector3 d = worldPosition - position;
-            if (d != Vector3.zero) rotation = Quaternion.LookRotation(d, worldUp);
-        }
-
         public Transform parent { get => m_Parent; set => SetParent(value, true); }
-        public void SetParent(Transform parent) => SetParent(parent, true);
         public void SetParent(Transform parent, bool worldPositionStays)
         {
             if ((object)parent == m_Parent) return;
@@ -119,38 +92,8 @@ namespace UnityEngine
             m_LocalScale = (object)parent == null ? s : DivideSafe(s, parent.lossyScale);
         }
 
-        public Transform root
-        {
-            get
-            {
-                Transform t = this;
-                while ((object)t.m_Parent != null) t = t.m_Parent;
-                return t;
-            }
-        }
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
-        public void DetachChildren()
-        {
-            foreach (Transform c in children.ToArray()) c.parent = null;
-        }
-        public int GetSiblingIndex() => (object)m_Parent == null ? 0 : m_Parent.children.IndexOf(this);
-        public void SetSiblingIndex(int index)
-        {
-            if ((object)m_Parent == null) return;
-            List<Transform> list = m_Parent.children;
-            list.Remove(this);
-            list.Insert(Math.Clamp(index, 0, list.Count), this);
-        }
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-
-        public bool IsChildOf(Transform parent)
-        {
-            for (Transform t = this; (object)t != null; t = t.m_Parent)
-                if ((object)t == parent) return true;
-            return false;
-        }
 
         // Child by name or relative path "a/b", inactive ones included.
         public Transform Find(string name)

@@ -1,10 +1,9 @@
 // Stand-in for Unity: Keyframe, AnimationCurve (Hermite evaluation) and WrapMode.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8, Clamp = 1 }
+    public enum WrapMode { Loop = 2, PingPong = 4, Default = 0, ClampForever = 8 }
 
     public struct Keyframe
     {
@@ -17,7 +16,6 @@ namespace UnityEngine
     {
         Keyframe[] m_Keys = new Keyframe[0];
 
-        public AnimationCurve() { }
         public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
 
         public Keyframe[] keys
@@ -25,29 +23,8 @@ namespace UnityEngine
             get => (Keyframe[])m_Keys.Clone();
             set { m_Keys = value == null ? new Keyframe[0] : (Keyframe[])value.Clone(); Array.Sort(m_Keys, (a, b) => a.time.CompareTo(b.time)); }
         }
-        public int length => m_Keys.Length;
-        public Keyframe this[int index] => m_Keys[index];
         public WrapMode preWrapMode { get; set; } = WrapMode.ClampForever;
         public WrapMode postWrapMode { get; set; } = WrapMode.ClampForever;
-
-        public int AddKey(float time, float value) => AddKey(new Keyframe(time, value));
-        public int AddKey(Keyframe key)
-        {
-            foreach (Keyframe k in m_Keys) if (k.time == key.time) return -1;
-            List<Keyframe> list = new List<Keyframe>(m_Keys);
-            int i = 0;
-            while (i < list.Count && list[i].time < key.time) i++;
-            list.Insert(i, key);
-            m_Keys = list.ToArray();
-            return i;
-        }
-        public int MoveKey(int index, Keyframe key) { RemoveKey(index); return AddKey(key); }
-        public void RemoveKey(int index)
-        {
-            List<Keyframe> list = new List<Keyframe>(m_Keys);
-            list.RemoveAt(index);
-            m_Keys = list.ToArray();
-        }
 
         public float Evaluate(float time)
         {
@@ -83,8 +60,6 @@ namespace UnityEngine
             float tangent = timeStart == timeEnd ? 0f : (valueEnd - valueStart) / (timeEnd - timeStart);
             return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, tangent), new Keyframe(timeEnd, valueEnd, tangent, 0f));
         }
-        public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-            => new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
         public static AnimationCurve Constant(float timeStart, float timeEnd, float value)
             => new AnimationCurve(new Keyframe(timeStart, value), new Keyframe(timeEnd, value));
     }

@@ -15,7 +15,6 @@ namespace UnityEngine
             return names;
         }
 
-        public int value { get => m_Mask; set => m_Mask = value; }
         public static implicit operator int(LayerMask mask) => mask.m_Mask;
         public static implicit operator LayerMask(int intVal) { LayerMask m; m.m_Mask = intVal; return m; }
 
@@ -24,17 +23,6 @@ namespace UnityEngine
             for (int i = 0; i < 32; i++)
                 if (!string.IsNullOrEmpty(layerNames[i]) && layerNames[i] == layerName) return i;
             return -1;
-        }
-        public static string LayerToName(int layer) => layer >= 0 && layer < 32 ? layerNames[layer] ?? "" : "";
-        public static int GetMask(params string[] layerNames)
-        {
-            int mask = 0;
-            foreach (string n in layerNames)
-            {
-                int l = NameToLayer(n);
-                if (l != -1) mask |= 1 << l;
-            }
-            return mask;
         }
     }
 }

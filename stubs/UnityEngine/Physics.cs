@@ -6,9 +6,6 @@ namespace UnityEngine
 {
     public static class Physics
     {
-        public const int IgnoreRaycastLayer = 1 << 2;
-        public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-        public const int AllLayers = ~0;
         const float Skin = 0.01f;      // boxes this close still touch, so a body resting on the floor keeps its collision
         const float Epsilon = 1e-4f;   // overlaps thinner than this are only rounding
 
@@ -40,11 +37,7 @@ namespace UnityEngine
 
         // ---- Queries ----
 
-        public static bool Raycast(Vector3 origin, Vector3 direction) => Raycast(origin, direction, Mathf.Infinity, DefaultRaycastLayers);
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance) => Raycast(origin, direction, maxDistance, DefaultRaycastLayers);
         public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance, int layerMask) => Raycast(origin, direction, out _, maxDistance, layerMask);
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo) => Raycast(origin, direction, out hitInfo, Mathf.Infinity, DefaultRaycastLayers);
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance) => Raycast(origin, direction, out hitInfo, maxDistance, DefaultRaycastLayers);
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask)
         {
             List<RaycastHit> hits = Cast(new Ray(origin, direction), maxDistance, layerMask);
@@ -53,34 +46,8 @@ namespace UnityEngine
                 if (hitInfo.collider == null || h.distance < hitInfo.distance) hitInfo = h;
             return hitInfo.collider != null;
         }
-        public static bool Raycast(Ray ray) => Raycast(ray.origin, ray.direction, Mathf.Infinity, DefaultRaycastLayers);
-        public static bool Raycast(Ray ray, float maxDistance) => Raycast(ray.origin, ray.direction, maxDistance, DefaultRaycastLayers);
         public static bool Raycast(Ray ray, float maxDistance, int layerMask) => Raycast(ray.origin, ray.direction, maxDistance, layerMask);
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo) => Raycast(ray.origin, ray.direction, out hitInfo, Mathf.Infinity, DefaultRaycastLayers);
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) => Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, DefaultRaycastLayers);
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask) => Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, layerMask);
-
-        public static RaycastHit[] RaycastAll(Ray ray) => RaycastAll(ray, Mathf.Infinity, DefaultRaycastLayers);
-        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance) => RaycastAll(ray, maxDistance, DefaultRaycastLayers);
-        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance, int layerMask) => Cast(ray, maxDistance, layerMask).ToArray();
-        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction) => RaycastAll(new Ray(origin, direction), Mathf.Infinity, DefaultRaycastLayers);
-        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance) => RaycastAll(new Ray(origin, direction), maxDistance, DefaultRaycastLayers);
-        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance, int layerMask) => RaycastAll(new Ray(origin, direction), maxDistance, layerMask);
-
-        public static bool Linecast(Vector3 start, Vector3 end) => Linecast(start, end, out _, DefaultRaycastLayers);
-        public static bool Linecast(Vector3 start, Vector3 end, int layerMask) => Linecast(start, end, out _, layerMask);
-        public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo) => Linecast(start, end, out hitInfo, DefaultRaycastLayers);
-        public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo, int layerMask)
-            => Raycast(start, end - start, out hitInfo, (end - start).magnitude, layerMask);
-
-        public static Collider[] OverlapSphere(Vector3 position, float radius) => OverlapSphere(position, radius, AllLayers);
-        public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask)
-        {
-            List<Collider> found = new List<Collider>();
-            foreach (Collider c in Object.FindObjectsOfType<Collider>())
-                if (Queryable(c, layerMask) && c.bounds.SqrDistance(position) <= radius * radius) found.Add(c);
-            return found.ToArray();
-        }
 
         static bool Queryable(Collider c, int layerMask)
             => c.enabled && (queriesHitTriggers || !c.isTrigger) && (layerMask & (1 << c.gameObject.layer)) != 0;
@@ -102,15 +69,7 @@ namespace UnityEngine
         {
             Bounds b = c.bounds;
             if (b.Contains(ray.origin) || !b.IntersectRay(ray, out float d) || d > maxDistance) return false;
-            Vector3 p = ray.GetPoint(d), n = Vector3.zero;
-            int axis = 0; float best = float.MaxValue;
-            for (int i = 0; i < 3; i++)
-            {
-                float gap = Math.Min(Math.Abs(p[i] - b.min[i]), Math.Abs(p[i] - b.max[i]));
-                if (gap < best) { best = gap; axis = i; }
-            }
-            n[axis] = p[axis] < b.center[axis] ? -1f : 1f;
-            hit.point = p; hit.normal = n; hit.distance = d; hit.collider = c;
+            hit.point = ray.GetPoint(d); hit.distance = d; hit.collider = c;
             return true;
         }
 
@@ -139,7 +98,6 @@ namespace UnityEngine
             }
 
             var now = new Dictionary<(Collider, Collider), bool>();
-            var contacts = new Dictionary<(Collider, Collider), Vector3[]>();   // point, normal towards the first, velocity of first relative to second
             for (int i = 0; i < n; i++)
             {
                 if (bodies[i] == null) continue;
@@ -152,13 +110,11 @@ namespace UnityEngine
                     if (a.isTrigger || b.isTrigger) { now[(a, b)] = true; continue; }
                     Rigidbody ra = bodies[i].isKinematic ? null : bodies[i], rb = bodies[j] != null && !bodies[j].isKinematic ? bodies[j] : null;
                     if (ra == null && rb == null) continue;
-                    Vector3 rel = bodies[i].velocity - (bodies[j] != null ? bodies[j].velocity : Vector3.zero);
-                    Vector3 normal = Separate(boxes[i], boxes[j], ra, rb);
+                    Separate(boxes[i], boxes[j], ra, rb);
                     // Moved bodies' boxes follow them for the rest of this step.
                     for (int k = 0; k < n; k++)
                         if (bodies[k] != null && (bodies[k] == ra || bodies[k] == rb)) boxes[k] = all[k].bounds;
                     now[(a, b)] = false;
-                    contacts[(a, b)] = new[] { ContactPointBetween(boxes[i], boxes[j]), normal, rel };
                 }
             }
 
@@ -166,14 +122,14 @@ namespace UnityEngine
             foreach (var pair in now)
             {
                 bool stay = Find(touching, pair.Key, out bool wasTrigger) && wasTrigger == pair.Value;
-                AddMessages(messages, pair.Key.Item1, pair.Key.Item2, pair.Value, stay ? "Stay" : "Enter", pair.Value ? null : contacts[pair.Key]);
+                AddMessages(messages, pair.Key.Item1, pair.Key.Item2, pair.Value, stay ? "Stay" : "Enter");
             }
             foreach (var pair in touching)
             {
                 bool still = Find(now, pair.Key, out bool isTrigger) && isTrigger == pair.Value;
                 // Pairs whose collider was disabled, destroyed or deactivated are dropped without an Exit, as in Unity.
                 if (!still && Alive(pair.Key.Item1) && Alive(pair.Key.Item2))
-                    AddMessages(messages, pair.Key.Item1, pair.Key.Item2, pair.Value, "Exit", null);
+                    AddMessages(messages, pair.Key.Item1, pair.Key.Item2, pair.Value, "Exit");
             }
             touching = now;
 
@@ -236,7 +192,7 @@ namespace UnityEngine
             return rb == null || rb.detectCollisions;
         }
 
-        static void AddMessages(List<(Collider, Collider, string, object)> messages, Collider a, Collider b, bool trigger, string phase, Vector3[] contact)
+        static void AddMessages(List<(Collider, Collider, string, object)> messages, Collider a, Collider b, bool trigger, string phase)
         {
             if (trigger)
             {
@@ -244,17 +200,8 @@ namespace UnityEngine
                 messages.Add((b, a, "OnTrigger" + phase, a));
                 return;
             }
-            // An Exit carries no contact points.
-            Vector3 rel = contact != null ? contact[2] : Vector3.zero;
-            messages.Add((a, b, "OnCollision" + phase, MakeCollision(a, b, contact, 1f, -rel)));
-            messages.Add((b, a, "OnCollision" + phase, MakeCollision(b, a, contact, -1f, rel)));
-        }
-
-        static Collision MakeCollision(Collider self, Collider other, Vector3[] contact, float side, Vector3 relativeVelocity)
-        {
-            ContactPoint[] points = contact == null ? new ContactPoint[0]
-                : new[] { new ContactPoint { point = contact[0], normal = contact[1] * side, thisCollider = self, otherCollider = other } };
-            return new Collision { collider = other, rigidbody = other.attachedRigidbody, relativeVelocity = relativeVelocity, contacts = points };
+            messages.Add((a, b, "OnCollision" + phase, new Collision()));
+            messages.Add((b, a, "OnCollision" + phase, new Collision()));
         }
 
         static bool Touch(Bounds a, Bounds b)
@@ -274,13 +221,9 @@ namespace UnityEngine
             return true;
         }
 
-        static Vector3 ContactPointBetween(Bounds a, Bounds b)
-            => (Vector3.Max(a.min, b.min) + Vector3.Min(a.max, b.max)) * 0.5f;
-
         // Pushes the dynamic side(s) out along the axis of least penetration (axes frozen on a moved
         // body are skipped) and, when they touch, takes away their velocity into the other.
-        // Returns the normal from b to a.
-        static Vector3 Separate(Bounds a, Bounds b, Rigidbody ra, Rigidbody rb)
+        static void Separate(Bounds a, Bounds b, Rigidbody ra, Rigidbody rb)
         {
             int axis = -1; float depth = float.MaxValue;
             for (int i = 0; i < 3; i++)
@@ -290,7 +233,7 @@ namespace UnityEngine
                 if (d < depth) { depth = d; axis = i; }
             }
             Vector3 normal = Vector3.zero;
-            if (axis < 0) return normal;
+            if (axis < 0) return;
             normal[axis] = a.center[axis] < b.center[axis] ? -1f : 1f;
             bool moveA = ra != null && !Frozen(ra, axis), moveB = rb != null && !Frozen(rb, axis);
             if (depth > Epsilon && Penetrate(a, b) && (moveA || moveB))
@@ -299,10 +242,9 @@ namespace UnityEngine
                 if (moveA) ra.transform.position += normal * (depth * share);
                 if (moveB) rb.transform.position -= normal * (depth * share);
             }
-            if (depth < -Epsilon) return normal;   // only near each other: nothing to stop
+            if (depth < -Epsilon) return;   // only near each other: nothing to stop
             if (moveA && Vector3.Dot(ra.velocity, normal) < 0f) ra.velocity -= normal * Vector3.Dot(ra.velocity, normal);
             if (moveB && Vector3.Dot(rb.velocity, normal) > 0f) rb.velocity -= normal * Vector3.Dot(rb.velocity, normal);
-            return normal;
         }
 
         static bool Frozen(Rigidbody rb, int axis) => rb == null || (rb.constraints & (RigidbodyConstraints)(2 << axis)) != 0;

@@ -6,13 +6,9 @@ namespace UnityEngine
     [System.Flags]
     public enum RigidbodyConstraints
     {
-        None = 0,
         FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8,
-        FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64,
-        FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126
+        FreezeRotation = 112
     }
-
-    public enum RigidbodyInterpolation { None = 0, Interpolate = 1, Extrapolate = 2 }
 
     public class Rigidbody : Component
     {
@@ -27,18 +23,10 @@ namespace UnityEngine
         public bool isKinematic;
         public bool detectCollisions = true;
         public RigidbodyConstraints constraints;
-        public RigidbodyInterpolation interpolation;
 
         public Vector3 velocity { get => m_Velocity; set { m_Velocity = value; sleeping = false; } }
-        public Vector3 angularVelocity { get => m_AngularVelocity; set { m_AngularVelocity = value; sleeping = false; } }
-        public Vector3 position { get => transform.position; set => transform.position = value; }
-        public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
-
-        public void MovePosition(Vector3 position) { transform.position = position; }
-        public void MoveRotation(Quaternion rot) { transform.rotation = rot; }
 
         public void AddForce(Vector3 force) => AddForce(force, ForceMode.Force);
-        public void AddForce(float x, float y, float z) => AddForce(new Vector3(x, y, z), ForceMode.Force);
         public void AddForce(Vector3 force, ForceMode mode)
         {
             if (isKinematic) return;
@@ -53,8 +41,6 @@ namespace UnityEngine
         }
 
         public void WakeUp() { sleeping = false; }
-        public void Sleep() { sleeping = true; m_Velocity = Vector3.zero; m_AngularVelocity = Vector3.zero; }
-        public bool IsSleeping() => sleeping;
 
         // Velocity with the frozen position axes zeroed.
         internal Vector3 Constrain(Vector3 v)

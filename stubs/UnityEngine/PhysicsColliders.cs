@@ -47,14 +47,6 @@ namespace UnityEngine
                 return b;
             }
         }
-
-        public Vector3 ClosestPointOnBounds(Vector3 position) => bounds.ClosestPoint(position);
-
-        public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
-        {
-            hitInfo = default;
-            return enabled && Physics.RaycastCollider(this, ray, maxDistance, ref hitInfo);
-        }
     }
 
     public class BoxCollider : Collider

@@ -47,8 +47,6 @@ namespace UnityEngine
         class LocalUser : ILocalUser
         {
             public bool authenticated { get; private set; }
-            public string userName { get { return authenticated ? "Player" : ""; } }
-            public string id { get { return authenticated ? "0" : ""; } }
 
             public void Authenticate(Action<bool> callback)
             {
@@ -61,31 +59,16 @@ namespace UnityEngine
 
 namespace UnityEngine.SocialPlatforms
 {
-    public interface IUserProfile
-    {
-        string userName { get; }
-        string id { get; }
-    }
-
-    public interface ILocalUser : IUserProfile
+    public interface ILocalUser
     {
         void Authenticate(Action<bool> callback);
-        bool authenticated { get; }
     }
 }
 
 namespace UnityEngine.SocialPlatforms.GameCenter
 {
+    // Empty: src only names this namespace in a using directive.
     public class GameCenterPlatform
     {
-        internal static bool showDefaultAchievementBanner;
-
-        internal static void ResetState() { showDefaultAchievementBanner = false; }
-
-        // Whether iOS shows its own banner when an achievement completes.
-        public static void ShowDefaultAchievementCompletionBanner(bool value)
-        {
-            showDefaultAchievementBanner = value;
-        }
     }
 }

@@ -1,21 +1,11 @@
 // Stands in for Unity: UnityEngine.UI.Selectable and UnityEngine.EventSystems.EventSystem (selection only; nothing is drawn).
-using UnityEngine.EventSystems;
-
 namespace UnityEngine.UI
 {
     public class Selectable : MonoBehaviour
     {
-        public enum Transition { None, ColorTint, SpriteSwap, Animation }
+        public enum Transition { None, ColorTint }
 
         public Transition transition = Transition.ColorTint;
-        public bool interactable = true;
-
-        // Makes this object the current event system's selection.
-        public virtual void Select()
-        {
-            if (EventSystem.current != null)
-                EventSystem.current.SetSelectedGameObject(gameObject);
-        }
     }
 }
 
