@@ -66,6 +66,7 @@ public class JumpController : MechMonoBehaviour
     {
         Vector3 velocity = GetComponent<Rigidbody>().velocity;
         SavesLoader.data.ach_JUMPCOUNT++;
+        lastV = mechController.vAxis; // the touch that jumped is no new press for UpdateJump
 
         if (jumpPhase == JumpPhase.ReadyJump)
         {
@@ -91,6 +92,7 @@ public class JumpController : MechMonoBehaviour
     public void WallJump()
     {
         SavesLoader.data.ach_JUMPCOUNT++;
+        lastV = mechController.vAxis;
         mechController.moveController.isRight = !wallIsRight;
         GetComponent<Rigidbody>().velocity = new Vector3((wallIsRight ? -1 : 1) * wallJumpSpeed.x, wallJumpSpeed.y, 0f);
         jumpPhase = JumpPhase.Jumped;

@@ -28,6 +28,14 @@ public class DeviceTests
         return go;
     }
 
+    // A jump touch put down and held, as a finger does; the test releases it.
+    void HoldJump()
+    {
+        Vector3 p = level.hudCamera.WorldToScreenPoint(new Vector3(1005, -3, 0));
+        Input.SetTouch(1, new Vector2(p.x, p.y));
+        StubHost.Frames(3);
+    }
+
     [Fact]
     public void CannonHoldsTheMechAndFiresItAlongItsRightAxisOnANewInput()
     {
@@ -74,11 +82,16 @@ public class DeviceTests
         Assert.True(mech.transform.position.y > 2);
         Assert.Equal(1, SavesLoader.data.ach_LIANECOUNT);
 
-        level.Jump();
-        StubHost.Frame();
+        HoldJump();
         Assert.Null(mech.transform.parent);
         Assert.True(body.useGravity && body.velocity.x > 0 && body.velocity.y > 10);
+        StubHost.RunFor(0.1f);
         Assert.Equal(JumpController.JumpPhase.Jumped, mech.jumpController.jumpPhase);
+        Input.ReleaseTouch(1);
+        StubHost.Frames(2);
+        level.Jump();
+        StubHost.Frame();
+        Assert.Equal(JumpController.JumpPhase.DoubleJumped, mech.jumpController.jumpPhase);
         StubHost.RunFor(4f);
         float rest = go.transform.eulerAngles.z;
         StubHost.Frames(10);
@@ -243,10 +256,11 @@ public class DeviceTests
         Assert.Equal(MoveController.State.bar, mech.moveController.mechState);
         Assert.Equal(2.5f, mech.transform.position.x, 3);
 
-        level.Jump();
-        StubHost.Frame();
+        HoldJump();
         Assert.Null(mech.transform.parent);
         Assert.Equal(MechController.gravity, Physics.gravity);
         Assert.True(body.velocity.x > 5 && body.velocity.y > 5);
+        StubHost.RunFor(0.1f);
+        Assert.Equal(JumpController.JumpPhase.Jumped, mech.jumpController.jumpPhase);
     }
 }
