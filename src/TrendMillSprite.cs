@@ -14,6 +14,7 @@ public class TrendMillSprite : MechMonoBehaviour {
 	private float m_size;
 	
 	private static bool m_trendmillUpdated = false;
+	private bool m_runsUpdate = false;
 	
 	public Mesh currentMesh
 	{
@@ -51,8 +52,16 @@ public class TrendMillSprite : MechMonoBehaviour {
 		if(!m_trendmillUpdated)
 		{
 			m_trendmillUpdated = true;
+			m_runsUpdate = true;
 			StartCoroutine(UpdateMaterial());
 		}
+	}
+
+	// The belt that scrolls the material hands the scroll on to the next level's belts.
+	void OnDestroy()
+	{
+		if(m_runsUpdate)
+			m_trendmillUpdated = false;
 	}
 	
 	private void RefreshMesh()

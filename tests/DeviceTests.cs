@@ -171,6 +171,14 @@ public class DeviceTests
         Assert.True(StubHost.RunUntil(() => mech.onTreadMill && dumb.isDumb, 100));
         StubHost.Frame();
         Assert.Equal(-mech.moveController.moveSpeed + 5, body.velocity.x, 3);
+
+        // The next level's belt scrolls too.
+        ExampleLevel.Load(1, 3);
+        var next = new GameObject("Belt").AddComponent<TrendMillSprite>();
+        next.mat = belt.mat;
+        next.filter = next.gameObject.AddComponent<MeshFilter>();
+        StubHost.Frames(10);
+        Assert.Equal(Time.time, belt.mat.mainTextureOffset.x, 4);
     }
 
     [Fact]
