@@ -323,6 +323,12 @@ public class HazardTests
         Assert.True(offset < -2);
         Assert.Equal(-cam.position.x, offset, 1);
         Assert.Equal(new Vector3(cam.position.x, cam.position.y, 20), bg.transform.position);
+
+        // Leaving the level destroys the layer's runtime mesh.
+        Mesh mesh = bg.GetComponent<MeshFilter>().mesh;
+        Application.LoadLevel("Menu");
+        StubHost.Frames(2);
+        Assert.True(mesh == null);
     }
 
     [Fact]

@@ -257,7 +257,8 @@ namespace UnityEngine
             if (o is GameObject go)
             {
                 if (go.activeInHierarchy) Deactivate(go);
-                DestroyTree(go);
+                DestroyTree(go, true);
+                DestroyTree(go, false);
                 go.m_Transform.m_Parent?.children.Remove(go.m_Transform);
                 go.m_Transform.m_Parent = null;
             }
@@ -275,14 +276,16 @@ namespace UnityEngine
             else o.destroyed = true;
         }
 
-        static void DestroyTree(GameObject go)
+        // Run twice: every OnDestroy of the tree first, so each still finds the others (as in Unity), then the marks.
+        static void DestroyTree(GameObject go, bool end)
         {
             foreach (Component c in go.components.ToArray())
             {
-                if (c is MonoBehaviour mb) EndBehaviour(mb);
-                c.destroyed = true;
+                if (!end) c.destroyed = true;
+                else if (c is MonoBehaviour mb) EndBehaviour(mb);
             }
-            foreach (Transform ch in go.m_Transform.children.ToArray()) DestroyTree(ch.m_GameObject);
+            foreach (Transform ch in go.m_Transform.children.ToArray()) DestroyTree(ch.m_GameObject, end);
+            if (end) return;
             go.destroyed = true;
             objects.Remove(go);
         }
