@@ -99,9 +99,10 @@ public class PowerUpManager : MechMonoBehaviour {
                 {
                     if (buttons[i].charges > 0)
                     {
-                        // One charge is removed from the saved inventory and saved before the
-                        // effect starts.
+                        // One charge is removed from the slot and the saved inventory, and saved
+                        // before the effect starts.
                         SavesLoader.data.inventoryPowers[SavesLoader.data.powerUpSelected[i]]--;
+                        buttons[i].charges--;
                         SavesLoader.Save();
                         StartCoroutine(ActivePower(i));
                         

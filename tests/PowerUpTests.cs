@@ -73,6 +73,7 @@ public class PowerUpTests
         Load(PowerUpManager.powerUp.Invincible, 2);
         level.Tap(slot0);
         Assert.True(mech.invincible);
+        Assert.Equal("1", manager.buttons[0].chargesText.text);
         level.Tap(level.pauseButton.transform.position);
         level.Tap(slot0);
         Assert.Equal(1, SavesLoader.data.inventoryPowers[5]);
