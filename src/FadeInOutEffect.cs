@@ -80,9 +80,10 @@ public class FadeInOutEffect : MonoBehaviour
         float time = 0f;
         while (time < duration)
         {
+            // Counted first, so the end value is reached within the duration.
+            time += Time.deltaTime;
             blackScreen.color = new Color(0, 0, 0, Mathf.Lerp(from, to, time / duration));
             yield return null;
-            time += Time.deltaTime;
         }
         blackScreen.color = new Color(0, 0, 0, to);
         blackScreen.enabled = to > 0f;

@@ -25,6 +25,10 @@ public class LoadingMusicTests
     public void TransitionLoadingCoversTheScreenLoadsTheSceneAndGoes()
     {
         Begin();
+        float seen = 0;
+        Assert.True(LoadingScript.TransitionSimpleFade(string.Empty, () => seen = Black.color.a));
+        StubHost.RunFor(1.1f);
+        Assert.Equal(1f, seen);
         Assert.True(LoadingScript.TransitionLoading("Menu"));
         var loading = Object.FindObjectOfType<LoadingScript>();
         Assert.False(LoadingScript.TransitionLoading("1-01"));
@@ -128,8 +132,10 @@ public class LoadingMusicTests
         StubHost.RunFor(3f);
         Assert.True(welcome.boardPop.sprite.activeSelf);
         Assert.Equal("", Application.loadedLevelName);
-        Assert.True(StubHost.RunUntil(() => Application.loadedLevelName == "1-01", 100));
-        Assert.Equal(1f, Black.color.a, 2);
+        Assert.True(StubHost.RunUntil(() => Black.color.a == 1f, 100));
+        Assert.Equal("", Application.loadedLevelName);
+        StubHost.Frame();
+        Assert.Equal("1-01", Application.loadedLevelName);
         Assert.True(StubHost.RunUntil(() => !Black.enabled, 100));
     }
 
