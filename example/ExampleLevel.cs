@@ -44,6 +44,7 @@ public class ExampleLevel
         Application.LoadLevel(scene);
         StubHost.Frames(2);
         built.mech.startEffect.ShowMech(); // the start effect's animation event
+        StubHost.RunUntil(() => built.mech.isGrounded(), 50); // it drops onto the floor
         return built;
     }
 
@@ -136,7 +137,9 @@ public class ExampleLevel
         pauseMenu.backgroundSprites = new Renderer[] { Obj("Background", new Vector3(1000, 0, 5), pauseGO.transform).AddComponent<SpriteRenderer>() };
 
         // The mech: body, death trigger, the four feelers, its sprite's animator and start effect.
-        var mechGO = Obj("Mech", new Vector3(0, 1, 0));
+        // It starts with its feet clear of the floor and drops onto it, at the start and after
+        // each respawn, so its foot feeler gets a fresh contact.
+        var mechGO = Obj("Mech", new Vector3(0, 1.2f, 0));
         mechGO.layer = mechLayer;
         mechGO.tag = "Hero";
         var body = mechGO.AddComponent<Rigidbody>();
@@ -156,7 +159,7 @@ public class ExampleLevel
         mech.headCollider = Feeler(mechGO, "Head", new Vector3(0, 1, 0), new Vector3(0.6f, 0.1f, 1));
         mech.leftCollider = Feeler(mechGO, "Left", new Vector3(-0.55f, 0, 0), new Vector3(0.1f, 1.2f, 1));
         mech.rightCollider = Feeler(mechGO, "Right", new Vector3(0.55f, 0, 0), new Vector3(0.1f, 1.2f, 1));
-        var sprite = Obj("Sprite", new Vector3(0, 1, 0), mechGO.transform);
+        var sprite = Obj("Sprite", mechGO.transform.position, mechGO.transform);
         sprite.AddComponent<SpriteRenderer>();
         mech.mechAnimator = sprite.AddComponent<Animator>();
         respawn = sprite.AddComponent<RespawnMech>();

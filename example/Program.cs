@@ -41,7 +41,8 @@ public static class Program
         StubHost.RunUntil(() => !mech.dead, 500);
         StubHost.RunFor(0.5f);
         mech.startEffect.ShowMech();
-        Console.WriteLine("Respawned at " + mech.transform.position + ", deaths " + SavesLoader.data.level.deathCount + " (HUD " + level.hud.deathCounterText.text + ")");
+        StubHost.RunUntil(() => mech.isGrounded(), 50); // it drops onto the floor
+        Console.WriteLine("Respawned at " + mech.transform.position + ", landed " + mech.jumpController.jumpPhase + ", deaths " + SavesLoader.data.level.deathCount + " (HUD " + level.hud.deathCounterText.text + ")");
 
         level.HoldRun(1f);
         StubHost.RunUntil(() => mech._pause, 1000);

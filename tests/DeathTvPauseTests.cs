@@ -49,7 +49,10 @@ public class DeathTvPauseTests
         Assert.Equal(0, deaths);
         Assert.True(StubHost.RunUntil(() => !mech.dead, 500));
 
-        Assert.Equal(new Vector3(0, 1, 0), mech.transform.position);
+        Assert.Equal(new Vector3(0, 1.2f, 0), mech.transform.position);
+        mech.startEffect.ShowMech(); // the start effect's animation event
+        Assert.True(StubHost.RunUntil(() => mech.isGrounded(), 100));
+        Assert.Equal(JumpController.JumpPhase.ReadyJump, mech.jumpController.jumpPhase);
         Assert.True(mech.moveController.isRight);
         Assert.Equal(1, deaths);
         Assert.Equal(1, SavesLoader.data.level.deathCount);

@@ -96,7 +96,7 @@ public class HazardTests
         Load(() => chain = Chain<LightingChain>(3));
         var sound = chain.GetComponentInChildren<AudioSource>();
         Assert.True(sound.isPlaying);
-        Assert.Equal(new Vector3(2.75f, 1, 0), sound.transform.position);
+        Assert.Equal(new Vector3(2.75f, 1.2f, 0), sound.transform.position);
         level.HoldRun(1);
         Assert.True(StubHost.RunUntil(() => mech.dead, 200));
     }
@@ -160,13 +160,13 @@ public class HazardTests
             var bullet = Obj("Bullet", 0, 0, null, ExampleLevel.itemLayer);
             Box(bullet, 0.3f, 0.3f);
             bullet.AddComponent<Rigidbody>().isKinematic = true;
-            var go = Obj("Shooter", 6, 1);
+            var go = Obj("Shooter", 6, 1.2f); // at the mech's start height
             var shooter = go.AddComponent<ShoterEnemy>();
             shooter.bullet = bullet.AddComponent<ShoterEnemyBullet>();
             Resources.Register("HazardTests/Bullet", bullet);
             shooter.shotCooldown = 1;
-            shooter.canon = canon = Obj("Canon", 6, 1, go).transform;
-            shooter.bulletPop = Obj("Pop", 5.5f, 1, go).transform;
+            shooter.canon = canon = Obj("Canon", 6, 1.2f, go).transform;
+            shooter.bulletPop = Obj("Pop", 5.5f, 1.2f, go).transform;
         });
         Assert.True((canon.right - Vector3.left).magnitude < 0.01f);
         StubHost.RunFor(0.9f);
