@@ -305,7 +305,7 @@ public class ExampleLevel
         return tv;
     }
 
-    Vector2 Screen(Vector3 hudPosition)
+    public Vector2 Screen(Vector3 hudPosition)
     {
         Vector3 p = hudCamera.WorldToScreenPoint(hudPosition);
         return new Vector2(p.x, p.y);

@@ -31,8 +31,7 @@ public class DeviceTests
     // A jump touch put down and held, as a finger does; the test releases it.
     void HoldJump()
     {
-        Vector3 p = level.hudCamera.WorldToScreenPoint(new Vector3(1005, -3, 0));
-        Input.SetTouch(1, new Vector2(p.x, p.y));
+        Input.SetTouch(1, level.Screen(new Vector3(1005, -3, 0)));
         StubHost.Frames(3);
     }
 
