@@ -165,7 +165,7 @@ public class BossCapaLaser : BossCapa
 
     void OnDestroy()
     {
-        if (bossBehaviour != null)
+        if (bossBehaviour != null && bossBehaviour.mechController != null)
         {
             bossBehaviour.mechController.OnPause -= OnPauseEvent;
             bossBehaviour.mechController.OnUnpause -= OnUnpauseEvent;

@@ -245,5 +245,20 @@ public class BossTests
         launch.ShotReady();
         Assert.True(StubHost.RunUntil(() => mech.dead, 20));
         Assert.True(Gap > 1.5f);
+
+        // Leaving the level reports nothing.
+        var error = Console.Error;
+        var reported = new System.IO.StringWriter();
+        Console.SetError(reported);
+        try
+        {
+            Application.LoadLevel("Menu");
+            StubHost.Frames(2);
+        }
+        finally
+        {
+            Console.SetError(error);
+        }
+        Assert.Equal("", reported.ToString());
     }
 }
