@@ -79,10 +79,9 @@ public class BarrelSimpleScript : MonoBehaviour
             }
             else
             {
-                // The lerp factor is raw seconds, so the blend reaches normal speed after one
-                // second even if speedRecoveryTime is larger; with shotForce 15 and moveSpeed 5,
-                // at 0.5 s it is 10.
-                shotMech.moveController.currentMoveSpeed = Mathf.Lerp(shotForce, shotMech.moveController.moveSpeed, recoveryTime);
+                // The blend runs over speedRecoveryTime; with shotForce 15, moveSpeed 5 and 2 s,
+                // at 1 s it is 10.
+                shotMech.moveController.currentMoveSpeed = Mathf.Lerp(shotForce, shotMech.moveController.moveSpeed, recoveryTime / speedRecoveryTime);
                 recoveryTime += Time.deltaTime;
             }
         }
@@ -105,6 +104,7 @@ public class BarrelSimpleScript : MonoBehaviour
         mechController.GetComponent<Rigidbody>().velocity = direction * shotForce;
         mechController.moveController.currentMoveSpeed = shotForce;
         recoveryTime = 0;
+        lastEnd = Time.time;
 
         shotMech = mechController;
         shotMech.mechAnimator.GetComponent<Renderer>().enabled = true;
@@ -129,7 +129,7 @@ public class BarrelSimpleScript : MonoBehaviour
         shotMech.OnMechCollision += RecoverControlsEvent;
 
         state = shotState.Recovery;
-        StartCoroutine(controlRecovery());
+        StartCoroutine("controlRecovery");
 
         SavesLoader.data.ach_CANNONCOUNT++;
     }
@@ -183,8 +183,8 @@ public class BarrelSimpleScript : MonoBehaviour
 
         mechController.mechAnimator.GetComponent<Renderer>().enabled = false;
 
-        // Added on every entry and never removed here, so repeated entries stack handlers on the
-        // death event.
+        // Removed first, so repeated entries do not stack handlers on the death event.
+        mechController.OnDeathEvent -= OnMechDeath;
         mechController.OnDeathEvent += OnMechDeath;
 
         //Set barrel sounds
@@ -210,8 +210,8 @@ public class BarrelSimpleScript : MonoBehaviour
 
     void RecoverControlsEvent()
     {
-        // Stopped by name while it was started by IEnumerator, so this call may not stop it; the
-        // coroutine still checks the state before acting.
+        // Stopped by name, as ShotUnit starts it; the coroutine also checks the state before
+        // acting.
         StopCoroutine("controlRecovery");
         mechController.OnMechCollision -= RecoverControlsEvent;
         // Input is cleared only if it still belongs to the launch, so control taken by another
@@ -274,9 +274,9 @@ public class BarrelSimpleScript : MonoBehaviour
             mechController.moveController.mechState = MoveController.State.idle;
 
             xboxShotButtonTriggered = false;
-            // The first A press only arms the button; a later press fires. Both branches test the
-            // same press, so the second is reached only when the first fails.
-            if (Input.GetJoystickNames().Length > 0 && Input.GetButtonDown("A"))
+            // The A button counts as released once it reads up, so only a new press after entry
+            // fires.
+            if (Input.GetJoystickNames().Length > 0 && !Input.GetButton("A"))
             {
                 xboxShotButtonTriggeredReleased = true;
             }

@@ -24,9 +24,9 @@ public class MiniTVGenerator : MonoBehaviour
         Vector3 baseScale = go.transform.localScale;               
     
         Vector3 euler = go.transform.position;
-        // Vector2.Angle is unsigned (0 to 180), so angleTarget always lies between -180 and 0
-        // degrees.
-        float angleTarget = -Vector2.Angle(new Vector2(1,0), dir);
+        // Vector2.Angle is unsigned (0 to 180), so the sign of dir.y is put on it: angleTarget
+        // lies between -180 and 180 degrees, positive for a point above.
+        float angleTarget = Mathf.Sign(dir.y) * Vector2.Angle(new Vector2(1,0), dir);
         euler.z = pos.z;
         go.transform.position = euler;
 
@@ -50,9 +50,10 @@ public class MiniTVGenerator : MonoBehaviour
         while (dir.magnitude > 1.0f)
         {
             dir = pos - go.transform.position;
-            angleTarget = -Vector2.Angle(new Vector2(1, 0), dir);
+            angleTarget = Mathf.Sign(dir.y) * Vector2.Angle(new Vector2(1, 0), dir);
             euler = go.transform.localEulerAngles;
-            lastAngle = Mathf.MoveTowards(lastAngle, angleTarget, rotationSpeed);
+            // It turns the short way, also across 180 degrees (a point to the left).
+            lastAngle = Mathf.MoveTowards(lastAngle, lastAngle + Mathf.DeltaAngle(lastAngle, angleTarget), rotationSpeed);
             euler.z = lastAngle;
             go.transform.localEulerAngles = euler;
             // It always moves along its own right axis, so turning the rotation is what steers it.

@@ -5,7 +5,7 @@ public class PowerUpshop : MonoBehaviour
     MechController currentMech;
 
     /// <summary>
-    /// Any collider leaving clears the stored mech, not only the one that entered.
+    /// Only the stored mech leaving clears it, not any other collider.
     /// </summary>
     void OnTriggerEnter(Collider collider)
     {
@@ -19,7 +19,7 @@ public class PowerUpshop : MonoBehaviour
 
     void OnTriggerExit(Collider collider)
     {
-        if (currentMech != null)
+        if (currentMech != null && collider.GetComponent<MechController>() == currentMech)
         {
             currentMech.isInShop = false;
             currentMech = null;

@@ -14,13 +14,6 @@ public class TreadMillEffect : MechMonoBehaviour {
 	
 	void Start()
 	{
-		// Runs before the hero check, so belt visuals are set even without a hero.
-		UpdateAnimationSpeed();
-		
-		if(mechController == null)
-		{
-			return ;
-		}
 		if(sourceRotate == null)
 		{
 			sourceRotate = transform.parent.GetComponent<TreadMill>().source.GetComponent<AnimRotateSelf>();
@@ -28,6 +21,13 @@ public class TreadMillEffect : MechMonoBehaviour {
 		if(receptionRotate == null)
 		{
 			receptionRotate = transform.parent.GetComponent<TreadMill>().reception.GetComponent<AnimRotateSelf>();
+		}
+		// Runs before the hero check, so belt visuals are set even without a hero.
+		UpdateAnimationSpeed();
+		
+		if(mechController == null)
+		{
+			return ;
 		}
 		
 		// On death the hero loses the belt force, so it does not carry into the respawn.
@@ -79,10 +79,9 @@ public class TreadMillEffect : MechMonoBehaviour {
 		MechController mech = collider.GetComponent<MechController>();
 		if(mech != null)
 		{
-			// Clears the stored hero, not the exiting one, so two heroes on one belt would share
-			// this state.
-			currentMechController.moveController.treadMillForce = 0;
-			currentMechController.onTreadMill = false;
+			// Clears the exiting hero, which a death may already have cleared as the stored one.
+			mech.moveController.treadMillForce = 0;
+			mech.onTreadMill = false;
 			currentMechController = null;
 		}
 	}

@@ -92,6 +92,22 @@ public class DeathTvPauseTests
     }
 
     [Fact]
+    public void AGeneratedTVFliesUpToItsPointThenRunsTheCallbackAndIsGone()
+    {
+        Level();
+        var generator = new GameObject("Generator").AddComponent<MiniTVGenerator>();
+        generator.source = generator.transform;
+        generator.tvSprite = new GameObject("SentTV");
+        generator.moveSpeed = 10;
+        generator.spread = 0;
+        int calls = 0;
+        generator.SendTV(new Vector3(3, 4, 0), () => calls++);
+        Assert.True(StubHost.RunUntil(() => calls == 1, 100));
+        StubHost.Frame();
+        Assert.Null(GameObject.Find("SentTV(Clone)"));
+    }
+
+    [Fact]
     public void DeathClearsTheTVCountsAndPutsTheTVsBackToFree()
     {
         var level = Level();

@@ -62,6 +62,18 @@ public class DeviceTests
         Assert.True(StubHost.RunUntil(() => mech.specialInputControls == null, 150));
         Assert.True(mech.transform.position.x > 8 && body.velocity.y == 0);
         Assert.Equal(mech.moveController.moveSpeed, mech.moveController.currentMoveSpeed);
+
+        // Back into it: a gamepad's A press fires it too.
+        level.HoldRun(-1f);
+        Assert.True(StubHost.RunUntil(() => mech.transform.parent == go.transform, 100));
+        level.ReleaseRun();
+        Input.SetJoystickNames("pad");
+        StubHost.Frames(5);
+        Assert.Equal(go.transform, mech.transform.parent);
+        Input.SetButton("A", true);
+        StubHost.Frames(2);
+        Assert.Null(mech.transform.parent);
+        Assert.Equal(2, SavesLoader.data.ach_CANNONCOUNT);
     }
 
     [Fact]
@@ -141,11 +153,9 @@ public class DeviceTests
             return rotate;
         }
         var link = treadMill.link = Trigger("Link", new Vector3(1, 0.5f, 0), new Vector3(8, 1, 1), root.transform);
-        var effect = link.AddComponent<TreadMillEffect>();
-        effect.sourceRotate = Wheel("Source", -3);
-        effect.receptionRotate = Wheel("Reception", 5);
-        treadMill.source = effect.sourceRotate.gameObject;
-        treadMill.reception = effect.receptionRotate.gameObject;
+        var effect = link.AddComponent<TreadMillEffect>(); // takes its wheels from the treadmill
+        treadMill.source = Wheel("Source", -3).gameObject;
+        treadMill.reception = Wheel("Reception", 5).gameObject;
         effect.beltTop = effect.beltBot = new Transform[0];
         var dumb = link.AddComponent<DumbAchTrendmill>();
         var beltGO = new GameObject("Belt");

@@ -134,6 +134,14 @@ public class PowerUpTests
         level.ReleaseRun();
         StubHost.RunFor(0.5f);
         Assert.True(mech.isInShop && manager.buttons[0].extand.isExtand);
+        // Something else passing out of the shop leaves the mech in it.
+        var shot = Child<BoxCollider>(null, "Shot", new Vector3(4, 0.5f, 0));
+        shot.size = new Vector3(0.2f, 0.2f, 0.2f);
+        shot.gameObject.AddComponent<Rigidbody>().isKinematic = true;
+        StubHost.Frames(3);
+        shot.transform.position = new Vector3(4, -5, 0);
+        StubHost.Frames(3);
+        Assert.True(mech.isInShop);
         level.Tap(slot0);
         Assert.True(mech.pause);
     }
