@@ -68,9 +68,9 @@ public class Bumper : MechMonoBehaviour
         float reloadtime = reloadTime - 0.2f;
         float yDif = bumperTop.transform.position.y - mech.transform.position.y;
         bumperAnimator.SetBool("Bumping", true);
-        // Keeps the top at its starting offset from the mech; if the mech does not rise past
-        // bumperHeight this loop never ends.
-        while (bumperTop.transform.localPosition.y < bumperHeight)
+        // Keeps the top at its starting offset from the mech until it passes bumperHeight, or
+        // until the mech stops rising (a ceiling or an obstacle blocked it).
+        while (bumperTop.transform.localPosition.y < bumperHeight && mech.moveController.GetComponent<Rigidbody>().velocity.y > 0)
         {
             Vector3 pos = bumperTop.transform.position;
             pos.y = mech.transform.position.y + yDif;

@@ -52,11 +52,11 @@ public class DumbAchTrendmill : MechMonoBehaviour
 	}
 
 	/// <summary>
-	/// Any collider leaving stops checking, not only the mech that entered.
+	/// Only the mech that entered stops checking when it leaves, not any other collider.
 	/// </summary>
 	private void OnTriggerExit(Collider collider)
 	{
-		if (currentMechController != null)
+		if (currentMechController != null && collider.GetComponent<MechController>() == currentMechController)
 		{
 			currentMechController = null;
 			checking = false;

@@ -170,9 +170,9 @@ public class LianeScript : MechMonoBehaviour {
 			}
 
 			// It counts as at rest only once it is both slow and within 0.1 degrees of zero.
-			if (originBackSpeed < 0.1f)
+			if (Mathf.Abs(originBackSpeed) < 0.1f)
 			{				
-				if (transform.localEulerAngles.z < 0.1f && transform.localEulerAngles.z > -0.1f)
+				if (Mathf.Abs(Mathf.DeltaAngle(transform.localEulerAngles.z, 0)) < 0.1f)
 				{
 					isOriginRot = true;
 				}
@@ -246,6 +246,7 @@ public class LianeScript : MechMonoBehaviour {
         // A hero already under another special control set cannot grab the vine.
         if (currentmechController.specialInputControls != null && currentmechController.specialInputControls != currentmechController.UpdateControlsNoInput)
         {
+            currentmechController.OnDeathEvent -= OnMechDeath;
             currentmechController = null;
             return;
         }

@@ -71,9 +71,10 @@ public class MechController : MonoBehaviour
         }
         set
         {
-            // The timer stops updating once it passes 3000 seconds, so the HUD text freezes there.
-            // Setting the same value does not redraw the HUD text or the end-level menu text.
-            if (_currentTimer != value && _currentTimer < 3000f)
+            // The timer stops updating once it passes 3000 seconds, so the HUD text freezes there
+            // until a reset to zero. Setting the same value does not redraw the HUD text or the
+            // end-level menu text.
+            if (_currentTimer != value && (_currentTimer < 3000f || value == 0f))
             {
                 _currentTimer = value;
                 hud.timerText.text = HUDBehaviour.GetTimerFormat(_currentTimer);
@@ -117,12 +118,10 @@ public class MechController : MonoBehaviour
             if (m_isInShop != value)
             {
                 m_isInShop = value;
-                // A change to true raises OnShopEnter. Any change to false raises OnShopExit. A
-                // change to true with no OnShopEnter subscriber falls through to the else branch
-                // and raises OnShopExit as well.
+                // A change to true raises OnShopEnter. Any change to false raises OnShopExit.
                 if (value && OnShopEnter != null)
                     OnShopEnter();
-                else if (OnShopExit != null)
+                else if (!value && OnShopExit != null)
                     OnShopExit();
             }
         }
@@ -1154,9 +1153,7 @@ public class MechController : MonoBehaviour
 
         while (opacity > 0f)
         {
-            // The fade-out also uses overlayFadeInSpeed, so overlayFadeOutSpeed has no effect on
-            // this fade.
-            opacity -= 0.01f * overlayFadeInSpeed;
+            opacity -= 0.01f * overlayFadeOutSpeed;
             blackScreen.material.SetFloat("_Opacity", opacity);
             yield return null;
         }

@@ -73,7 +73,7 @@ public class MechMultiTouchControl : MechMonoBehaviour
                 jumpButton.SetBool("Pressed", yAxis > 0);
             }
 
-        if (mechController.tutoPause)
+        if (leftButton != null && rightButton != null && jumpButton != null && mechController.tutoPause)
         {
             leftButton.SetBool("Pressed", false);
             rightButton.SetBool("Pressed", false);
