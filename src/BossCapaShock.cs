@@ -151,6 +151,9 @@ public class BossCapaShock : BossCapa
 	private void onBossDepop()
 	{
 		depopSound.Play(false);
+		// The boost added on entering boost is taken back in shock, which a depop skips.
+		if (state >= shockState.boost && state <= shockState.shock)
+			bossBehaviour.moveSpeedBase -= speedBoost;
 		state = shockState.cooldown;
 		sprite.enabled = false;
 		ShakeEffect.StopShake();
@@ -210,8 +213,8 @@ public class BossCapaShock : BossCapa
 			{
 				state = shockState.boost;
 				bossBehaviour.bossAnimator.SetTrigger("Acceleration");
-				// Must be undone in the shock state; the two changes balance only when a run
-				// reaches shock.
+				// Undone in the shock state, or by a depop before it; a mech death resets the base
+				// speed in BossBehaviour.
 				bossBehaviour.moveSpeedBase += speedBoost;
 				currentwaitShockTime = 0;
 				

@@ -125,7 +125,7 @@ public class Crusher : MechMonoBehaviour
         for (int i = 0; i < crusherBarSprites.Length; ++i )
         {
             // Bar sprite i shows once distance exceeds 2i; with distance 5, bars 0 to 2 show.
-            crusherBarSprites[i].enabled = i >= distance * 0.5f;
+            crusherBarSprites[i].enabled = i < distance * 0.5f;
         }
     }
 

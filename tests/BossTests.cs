@@ -126,7 +126,14 @@ public class BossTests
     [Fact]
     public void PortalOpensForTheMechSendsTheBossAwayAndClosesOnDeath()
     {
-        Build<BossCapa>(false);
+        // A shock power still in its speed boost when the boss leaves.
+        Build<BossCapaShock>(false, c =>
+        {
+            c.bossBehaviour = boss;
+            c.sprite = c.gameObject.AddComponent<SpriteRenderer>();
+            c.speedBoost = 2;
+            c.waitShockTime = 10;
+        });
         var go = Obj("BossDepop", new Vector3(2, 1, 0), null, false);
         Box(go, new Vector3(1, 4, 1));
         var depop = go.AddComponent<BossDepop>();
@@ -147,6 +154,8 @@ public class BossTests
         Assert.Equal(2f, boss.transform.position.x, 3);
         Assert.False(boss.sprite.enabled || boss.GetComponent<Collider>().enabled);
         Assert.True(depop.disapearSprite.GetComponent<ParticleSystem>().isPlaying);
+        StubHost.RunFor(2f);
+        Assert.Equal(5f, boss.moveSpeedBase);
 
         mech.Kill();
         level.respawn.Respawn();

@@ -49,6 +49,7 @@ public class HazardTests
     public void CrusherKillsOnlyTheMechUnderItAndRisesBack()
     {
         Transform head = null;
+        SpriteRenderer[] bars = null;
         Load(() =>
         {
             var go = Obj("Crusher", 0, 6);
@@ -58,7 +59,7 @@ public class HazardTests
             c.effectCollider.center = new Vector3(0, -4.5f, 0);
             c.realCollider = Box(go, 1.5f, 0, false);
             c.crusherSprite = head = Obj("Head", 0, 6, go).transform;
-            c.crusherBarSprites = new SpriteRenderer[0];
+            c.crusherBarSprites = bars = new[] { Obj("Bar0", 0, 6, go).AddComponent<SpriteRenderer>(), Obj("Bar1", 0, 6, go).AddComponent<SpriteRenderer>() };
             c.crushDelay = c.reloadDelay = 0.2f;
             c.CrushSpeed = c.BackSpeed = 10;
             c.enableShake = true;
@@ -67,6 +68,8 @@ public class HazardTests
         });
         MoveMech(5);
         Assert.True(StubHost.RunUntil(() => head.localPosition.y < -6, 100));
+        // Bar i shows only while the head is more than 2i above its origin: none down here.
+        Assert.DoesNotContain(bars, b => b.enabled);
         Assert.True(StubHost.RunUntil(() => head.localPosition.y >= 0, 100));
         Assert.False(mech.dead);
         Assert.NotNull(mech.mechCamera.GetComponent<ShakeEffect>());
