@@ -274,6 +274,7 @@ public class BossCapaLaser : BossCapa
         lastLaser = 0f;
         state = laserState.cooldown;
         if (laserShotSound != null) { laserShotSound.Stop(); }
+        laserLaunchSound.Stop();
         for (int i = 0; i < laserSpriteTab.Length; i++)
         {
             laserSpriteTab[i].enabled = false;
@@ -309,7 +310,7 @@ public class BossCapaLaser : BossCapa
                 if (bossBehaviour.inFOV && !bossBehaviour.mechController.inCircuit && !bossBehaviour.inCircuit && canUsePower)
                 {
                     walkSound.Stop();
-                    laserShotSound.Play(true);
+                    laserLaunchSound.Play(true);
                     state = laserState.loading;
                 }
                 break;
@@ -322,14 +323,16 @@ public class BossCapaLaser : BossCapa
 
             case laserState.shotReady:
                 walkSound.Play();
+                laserLaunchSound.Stop();
+                laserShotSound.Play(true);
                 Shot();
                 state = laserState.shotting;
                 // Timestamp for the 0.2 s hit window and the 0.25 s fade in finish.
                 lastLaser = Time.time;
                 break;
 
-            // Every fixed step of the window is tested, so one shot can add several dodges to the
-            // count before it ends or hits.
+            // Every fixed step of the window is tested; a shot that has not hit when the window
+            // ends counts one dodge.
             case laserState.shotting:
                 if (lastLaser + 0.2f < Time.time)
                 {
@@ -345,7 +348,7 @@ public class BossCapaLaser : BossCapa
                     bossBehaviour.mechController.Kill();
                     state = laserState.finish;
                 }
-                else
+                else if (state == laserState.finish)
                 {
                     SavesLoader.data.ach_DODGECOUNT++;
                 }

@@ -83,10 +83,21 @@ public class BossCapaMissile : BossCapa
 
 	private void Start()
 	{
+		// Removed first, so the calls from OnEnable leave each handler added once.
+		bossBehaviour.mechController.OnDeathEvent -= OnMechDeath;
 		bossBehaviour.mechController.OnDeathEvent += OnMechDeath;
 		// A pop also runs the death reset, so every spawn starts in cooldown.
+		bossBehaviour.OnPop -= OnMechDeath;
 		bossBehaviour.OnPop += OnMechDeath;
 		lastLaunch = 0;
+	}
+
+	private void OnDestroy()
+	{
+		if (bossBehaviour != null && bossBehaviour.mechController != null)
+		{
+			bossBehaviour.mechController.OnDeathEvent -= OnMechDeath;
+		}
 	}
 
 	/// <summary>
@@ -108,7 +119,7 @@ public class BossCapaMissile : BossCapa
 
 	private void OnEnable()
 	{
-		// Runs Start again on each enable, which subscribes the handlers once more every time.
+		// Runs Start again on each enable, which resets the launch timer.
 		Start();
 	}
 
@@ -184,8 +195,8 @@ public class BossCapaMissile : BossCapa
 				}
 				lastMissileTime = missleIntervalTime;
 				nbMissilesLaunched++;
-				// Uses an equality test, so nbMissiles at 0 or below would never end the volley.
-				if (nbMissilesLaunched == nbMissiles)
+				// nbMissiles at 0 or below ends the volley after one missile.
+				if (nbMissilesLaunched >= nbMissiles)
 				{
 					state = missileState.finish;
 				}

@@ -78,15 +78,17 @@ public class LightingChain : MechMonoBehaviour
     {
         BoxCollider boxColl = link.GetComponent<BoxCollider>();
         // The collider is rotated by the link's z angle, so the rectangle is the axis-aligned box
-        // of its rotated extents.
+        // of its rotated corners.
         Vector3 finalcenter = link.transform.position + Bengine.MathUtilities.RotateAround2D(boxColl.center, Vector3.zero, link.transform.localEulerAngles.z);
         Vector3 finalSize = Bengine.MathUtilities.RotateAround2D(boxColl.size, Vector3.zero, link.transform.localEulerAngles.z);
 
         rectBoxCollider = new Rect();
 
-        // Rotation can make the extents negative, and Rect needs a positive width and height.
-        finalSize.x = Mathf.Abs(finalSize.x);
-        finalSize.y = Mathf.Abs(finalSize.y);
+        // The box spans the longer of the two rotated diagonals on each axis, taken positive as
+        // Rect needs.
+        Vector3 otherDiagonal = Bengine.MathUtilities.RotateAround2D(new Vector3(boxColl.size.x, -boxColl.size.y, 0), Vector3.zero, link.transform.localEulerAngles.z);
+        finalSize.x = Mathf.Max(Mathf.Abs(finalSize.x), Mathf.Abs(otherDiagonal.x));
+        finalSize.y = Mathf.Max(Mathf.Abs(finalSize.y), Mathf.Abs(otherDiagonal.y));
 
         rectBoxCollider.xMin = finalcenter.x - finalSize.x / 2;
         rectBoxCollider.yMin = finalcenter.y - finalSize.y / 2;

@@ -61,6 +61,7 @@ public class MissileBehaviour : MonoBehaviour
             yield return null;
             currenttime += Time.deltaTime;
         }
+        bonusSpeed = 0f;
         // Contact only triggers an explosion once the boost has fully decayed.
         GetComponent<Collider>().enabled = true;
     }
