@@ -59,13 +59,13 @@ public class AnimTranslate : MechMonoBehaviour
 		// 2 s.
 		float midDuration = animationSpeed/2F;
 		
-		// The keys go start, start plus deltaPos, then start again, using transform.position at
-		// the moment the clip is built.
-		clip.SetCurve("", typeof(Transform), "localPosition.x", new AnimationCurve( new Keyframe(0f, transform.position.x), 
-		                                                                           new Keyframe(midDuration, transform.position.x+deltaPos.x),new Keyframe(animationSpeed, transform.position.x)));
+		// The keys go start, start plus deltaPos, then start again, using transform.localPosition
+		// at the moment the clip is built.
+		clip.SetCurve("", typeof(Transform), "localPosition.x", new AnimationCurve( new Keyframe(0f, transform.localPosition.x), 
+		                                                                           new Keyframe(midDuration, transform.localPosition.x+deltaPos.x),new Keyframe(animationSpeed, transform.localPosition.x)));
 		
-		clip.SetCurve("", typeof(Transform), "localPosition.y", new AnimationCurve( new Keyframe(0f, transform.position.y), 
-		                                                                           new Keyframe(midDuration,transform.position.y+deltaPos.y),new Keyframe(animationSpeed, transform.position.y)));
+		clip.SetCurve("", typeof(Transform), "localPosition.y", new AnimationCurve( new Keyframe(0f, transform.localPosition.y), 
+		                                                                           new Keyframe(midDuration,transform.localPosition.y+deltaPos.y),new Keyframe(animationSpeed, transform.localPosition.y)));
 		
 		clip.wrapMode = WrapMode.Loop; // Infinite animation
 		// Clips played through the Animation component must be legacy.

@@ -94,6 +94,7 @@ public class BrushPaintingPreview : MonoBehaviour
 			
 			previewMeshTab[x, y] = newgo.AddComponent<BrushPreviewMesh>();
 			previewMeshTab[x, y].terrainEditor = m_terrainEditor;
+			previewMeshTab[x, y].hidden = m_hidden;
 			newgo.transform.parent = transform;
 		}
 		
@@ -300,11 +301,11 @@ public class BrushPreviewMesh : MonoBehaviour
 	#endregion
 
 	/// <summary>
-	/// Generated meshes are not assets and must be freed by hand.
+	/// Generated meshes are not assets and must be freed by hand, hidden or not.
 	/// </summary>
 	void		OnDestroy()
 	{
-		DestroyImmediate(meshFilter.sharedMesh);
+		DestroyImmediate(currentMesh);
 	}
 	
 	#region Methods

@@ -15,7 +15,7 @@ public class ControlRecorder : MonoBehaviour {
 
 	//playMode
 	private string[] lines;
-	private int currentLine = 1;
+	private int currentLine = 0;
 	private float lastTime = -1;
 	private float nextDelta;
 	private string[] nextData;
@@ -68,6 +68,12 @@ public class ControlRecorder : MonoBehaviour {
 			mech.transform.localEulerAngles = new Vector3(float.Parse(data[4]),float.Parse(data[5]),float.Parse(data[6]));
 			SetAnimatorStates(float.Parse(data[7]),float.Parse(data[8]),(data[9]=="1"),(data[10]=="1"),(data[11]=="1"),(data[12]=="1"),(data[13]=="1"),(data[14]=="1"),(data[15]=="1"),(data[16]=="1"),(data[17]=="1"),(data[18]=="1"));
 			currentLine ++;
+			// The recording ends with a newline, so the replay stops at the empty line after its last.
+			if(currentLine >= lines.Length || lines[currentLine] == "")
+			{
+				enabled = false;
+				return;
+			}
 			nextData = lines[currentLine].Split(' ');
 			nextDelta = float.Parse(nextData[0]);
 			lastTime = Time.time;

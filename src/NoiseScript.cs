@@ -18,9 +18,14 @@ public class NoiseScript : MechMonoBehaviour {
 	
 	private bool init = false;
 	private float lastRefresh;
+	private Mesh noiseMesh;
 	
 	void Start()
 	{
+		if(init)
+		{
+			return;
+		}
 		filter = GetComponent<MeshFilter>();
 		_renderer = GetComponent<MeshRenderer>();
 		// Starts invisible until Show is called.
@@ -120,7 +125,8 @@ public class NoiseScript : MechMonoBehaviour {
 		Rect area = new Rect(-25,-15,50,30);
 		Rect uv = new Rect(rand * 100,rand * 50,tilling.x,tilling.y);
 		// Each refresh makes a new 50 x 30 mesh with its UVs offset by the seed, so the texture
-		// jumps around.
-		filter.mesh = MeshTools.CreateMesh(area,uv, "NoiseMesh" + Time.time);
+		// jumps around; the mesh it replaces is freed.
+		Destroy(noiseMesh);
+		filter.mesh = noiseMesh = MeshTools.CreateMesh(area,uv, "NoiseMesh" + Time.time);
 	}
 }

@@ -57,10 +57,10 @@ public class OutfitMenu : MonoBehaviour
 		
 		currentSkin = SavesLoader.data.outfit;
 		// Snaps straight to the saved outfit without animation, then the target is set to the same
-		// x so Update does not slide on open.
+		// local position so Update does not slide on open.
 		Items.transform.position = new Vector3(-30 * currentSkin, Items.transform.position.y, Items.transform.position.z);
 		
-		itemTargetPos = new Vector3(Items.transform.position.x, itemTargetPos.y, itemTargetPos.z);
+		itemTargetPos = Items.transform.localPosition;
 		
 		UpdateButtons();
 		

@@ -37,8 +37,10 @@ public class Parallax : MechMonoBehaviour
 
     void OnDestroy()
     {
-        // The mesh was created at runtime, so it is destroyed here or it leaks.
+        // The mesh and the material copy were created at runtime, so they are destroyed here or
+        // they leak.
         DestroyImmediate(GetComponent<MeshFilter>().mesh);
+        DestroyImmediate(parallaxMat);
     }
 
 	void Update()

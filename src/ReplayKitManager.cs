@@ -43,7 +43,7 @@ public class ReplayKitManager : MonoBehaviour
 			// With no ReplayKit the buttons are hidden and the component disabled before any event
 			// is subscribed, so OnDeath and OnEndLevel never run.
 			ShowReplayKitUI (false);
-			UnityReplayKit.Instance.enabled = false;
+			enabled = false;
 		} else {
 			// started becomes true only when this event arrives, not when StartRecording is
 			// called, so StartRecord's guard depends on it.

@@ -6,9 +6,15 @@ public class ScalePop : MonoBehaviour {
 	public AnimationCurve scaleCurve;
 	public float effectDuration;
 
+	private float orignScale;
+	private bool popping;
+
 	public void DoScalePop()
 	{
 		StopAllCoroutines ();
+		// A pop cut short is put back to its own scale first, so the new one starts from it.
+		if(popping)
+			transform.localScale = new Vector3 (orignScale, orignScale, orignScale);
 		StartCoroutine ("ScalePopCo");
 	}
 
@@ -17,7 +23,8 @@ public class ScalePop : MonoBehaviour {
 		float currentTime = 0;
 		// Only x is read, so uniform scale is assumed; all three axes are restored to it
 		// afterwards.
-		float orignScale= transform.localScale.x;
+		orignScale= transform.localScale.x;
+		popping = true;
 		// A duration of zero or less skips the loop entirely.
 		while(currentTime < effectDuration)
 		{
@@ -27,6 +34,7 @@ public class ScalePop : MonoBehaviour {
 			currentTime += Time.deltaTime;
 		}
 		transform.localScale = new Vector3 (orignScale, orignScale, orignScale);
+		popping = false;
 	}
 
 }

@@ -64,6 +64,13 @@ public class ScoreBar : MonoBehaviour
         originScale = this.transform.localScale.x;
     }
 
+    void OnEnable()
+    {
+        // A fill cut short by deactivation goes on easing when the gauge is back.
+        if(updatingFill)
+            StartCoroutine("updateFill");
+    }
+
     void UpdateDisplay()
     {
         targetLenght = Lenght * currentFill;

@@ -82,11 +82,11 @@ public class ScreenPop : MonoBehaviour
 
     IEnumerator DoDepopAnim(Action endDelegate)
     {
-        screen.transform.localPosition = Vector3.zero;
+        screen.transform.localPosition = originPos;
         // Shrinks to 0.01, then hides and resets so the next Pop starts from zero scale.
         while (screen.transform.localScale.x > 0.01f)
         {
-            screen.transform.localPosition = Vector3.Lerp(screen.transform.localPosition, source.localPosition, Time.fixedDeltaTime * animPopSpeed);
+            screen.transform.position = Vector3.Lerp(screen.transform.position, source.position, Time.fixedDeltaTime * animPopSpeed);
             float k = Mathf.Lerp(screen.transform.localScale.x, 0.0f, Time.fixedDeltaTime * animPopSpeed);
             screen.transform.localScale = new Vector3(k, k, 1.0f);
             yield return new WaitForFixedUpdate();

@@ -21,9 +21,13 @@ public class SelectionLevelGamepadControl : MonoBehaviour
     {
         slm = GetComponent<SelectLevelMenu>();
         levels = new List<GameObject>();
-        // This subscription is never removed, so the static event keeps a reference after this
-        // component is destroyed.
+        // Removed in OnDestroy, so the static event keeps no destroyed component.
         SelectLevelMenu.OnWorldChange += UpdateCurrentWorld;
+    }
+
+    private void OnDestroy()
+    {
+        SelectLevelMenu.OnWorldChange -= UpdateCurrentWorld;
     }
 
     private void Start()

@@ -183,7 +183,7 @@ public class HazardTests
         GameObject mover = null, wheel = null;
         Load(() =>
         {
-            mover = Obj("Mover", 5, 3);
+            mover = Obj("Mover", 5, 3, Obj("Rail", 1, 2));
             mover.AddComponent<Animation>();
             var translate = mover.AddComponent<AnimTranslate>();
             translate.deltaPos = new Vector3(4, 0, 0);
@@ -197,6 +197,7 @@ public class HazardTests
         });
         StubHost.RunFor(0.5f);
         Assert.True(mover.transform.position.x > 6 && wheel.transform.eulerAngles.z > 90);
+        Assert.Equal(3, mover.transform.position.y);
         var pauseButton = level.pauseButton.transform.position;
         level.Tap(pauseButton);
         Assert.True(mech.pause);
@@ -298,9 +299,29 @@ public class HazardTests
         MoveMech(5);
         StubHost.RunFor(0.5f);
         Assert.True(render.enabled && render.material.GetFloat("_Opacity") > 0.3f);
+        // Each refresh replaces the noise mesh and frees the one before.
+        Mesh mesh = noise.GetComponent<MeshFilter>().sharedMesh;
+        StubHost.RunFor(0.1f);
+        Assert.True(mesh == null && noise.GetComponent<MeshFilter>().sharedMesh != null);
         MoveMech(0);
         StubHost.RunFor(1.1f);
         Assert.False(render.enabled || noise.enabled);
+    }
+
+    [Fact]
+    public void ScalePopRestartedMidwayEndsAtItsOwnScale()
+    {
+        StubHost.Reset();
+        var pop = new GameObject("Pop").AddComponent<ScalePop>();
+        pop.transform.localScale = new Vector3(2, 2, 2);
+        pop.scaleCurve = AnimationCurve.Linear(0, 1.5f, 1, 1.5f);
+        pop.effectDuration = 0.5f;
+        pop.DoScalePop();
+        StubHost.RunFor(0.2f);
+        pop.DoScalePop();
+        Assert.Equal(3, pop.transform.localScale.x);
+        StubHost.RunFor(1);
+        Assert.Equal(new Vector3(2, 2, 2), pop.transform.localScale);
     }
 
     [Fact]

@@ -138,7 +138,14 @@ public class ReplayAnalyticsTests
             player.mech = level.mech;
             player.recordMode = false;
             player.moves = new TextAsset(File.ReadAllText(Path.Combine(dir, "Assets/RecordData.txt")));
-            var replayed = Run(level.mech, 80);
+            // The replay runs past the recording's last line and stops there, reporting nothing.
+            var error = System.Console.Error;
+            var reported = new StringWriter();
+            System.Console.SetError(reported);
+            List<Vector3> replayed;
+            try { replayed = Run(level.mech, 80); }
+            finally { System.Console.SetError(error); }
+            Assert.Equal("", reported.ToString());
             Assert.False(level.mech.moveController.enabled);
             Assert.Equal(recorded, replayed.GetRange(0, recorded.Count));
         });
