@@ -231,7 +231,7 @@ public class MechMusicManager : MonoBehaviour
 			containedMusic = PlayMusicSilent(nextMusic);
 		}
 		// Stopping running fades before silencing everything but the current source prevents an
-		// earlier fade from pushing volume back up.
+		// earlier fade from pushing volume back up; a low-pass sweep stopped here starts again below.
 		StopAllCoroutines();
 		sources.ForEach(s=>{
             if (s != null && s.source != null)
@@ -242,12 +242,19 @@ public class MechMusicManager : MonoBehaviour
                 }
             }
         });
-        StartCoroutine(fadeOutMusic(currentAudioSource.source, duration));
+        // A forced replay of the current music only fades it in again.
+        if (containedMusic != currentAudioSource)
+        {
+            StartCoroutine(fadeOutMusic(currentAudioSource.source, duration));
+        }
         StartCoroutine(fadeInMusic(containedMusic.source, (4f / musicConfig.musicVolumeFactor) * musicConfig.Items[(int)nextMusic].volume, duration));
 		currentMusic = nextMusic;
 		// The new music becomes current only after both fades start, so the fade-out targets the
 		// previous source.
 		currentAudioSource = containedMusic;
+		// The new music takes the low-pass state; a filter left on it by an earlier muffle is swept
+		// back off.
+		StartCoroutine(lowPass ? "LowPassOn" : "LowPassOff");
 	}
 
     public void LowPass(bool enabled)
@@ -309,6 +316,10 @@ public class MechMusicManager : MonoBehaviour
     /// </summary>
     IEnumerator LowPassOff()
     {
+        if (currentAudioSource == null)
+        {
+            yield break;
+        }
         float currentTime = 0f;
         float beginFreq = currentAudioSource.lowPassFilter.cutoffFrequency;
 
@@ -342,6 +353,7 @@ public class MechMusicManager : MonoBehaviour
 				sources.ForEach(s=> {
 					if (s.music == currentMusic) {
 						StartCoroutine (fadeInMusic (s.source, ((4f / musicConfig.musicVolumeFactor) * musicConfig.Items [(int)currentMusic].volume), 0.1f));
+						currentAudioSource = s;
 						music_found = true;
 					}
                 });
@@ -384,7 +396,11 @@ public class MechMusicManager : MonoBehaviour
 
     public void StopMusicFade(float fadeDuration)
     {
-        StartCoroutine(fadeOutMusic(currentAudioSource.source, fadeDuration));
+        // With music off from the start no music was ever made current.
+        if (currentAudioSource != null)
+        {
+            StartCoroutine(fadeOutMusic(currentAudioSource.source, fadeDuration));
+        }
     }
 
     public void PlayInGameMusic(int world)
@@ -449,7 +465,7 @@ public class MechMusicManager : MonoBehaviour
     public void InitAllMusics(bool debug)
     {
 
-        musicConfig = Resources.Load("Assets/Sounds/MusicConfig.asset") as MusicConfigHolder; 
+        musicConfig = Resources.Load("Assets/Sounds/MusicConfig") as MusicConfigHolder; 
         for (int i =0; i< musicConfig.Items.Count;i++)
         {
             if (musicConfig.Items[i].clip == null)
@@ -513,11 +529,15 @@ public class MechMusicManager : MonoBehaviour
             {
                 yield break;
             }
-            // Starts from zero regardless of the current volume, and the last frame stays slightly
-            // under the target since nothing sets it afterward.
+            // Starts from zero regardless of the current volume; the target is set once the time
+            // is up.
             source.volume = targetVolume * (currentTime / duration);
             yield return null;
             currentTime += Time.deltaTime;
+        }
+        if (source != null)
+        {
+            source.volume = targetVolume;
         }
     }
 }

@@ -83,6 +83,18 @@ public class LoadingMusicTests
         StubHost.RunFor(0.6f);
         Assert.False(music.lowPassFilter.enabled);
         Assert.True(sound.isPlaying);
+
+        // A music change under the pause is muffled too, and the first music comes back clear.
+        level.Tap(level.pauseButton.transform.position);
+        StubHost.RunFor(0.6f);
+        MechMusicManager.Instance.Transition(MechMusicManager.mechMusic.music_W2, 0.5f);
+        StubHost.RunFor(0.6f);
+        Assert.InRange(MechMusicManager.Instance.currentAudioSource.lowPassFilter.cutoffFrequency, 1000, 2000);
+        level.Tap(level.resumeButton.transform.position);
+        StubHost.RunFor(0.6f);
+        MechMusicManager.Instance.Transition(MechMusicManager.mechMusic.music_W1, 0.5f);
+        StubHost.RunFor(0.6f);
+        Assert.False(music.lowPassFilter.enabled);
     }
 
     [Fact]
@@ -91,9 +103,13 @@ public class LoadingMusicTests
         Begin();
         MenuTests.MenuScene();
         FrontMenu.Instance.ShowOptionButton(true, true);
+        Assert.NotNull(MechMusicManager.Instance.musicConfig);
         MechMusicManager.Instance.Transition(MechMusicManager.mechMusic.main_menu, 0.5f);
         StubHost.RunFor(0.6f);
         var source = MechMusicManager.Instance.currentAudioSource.source;
+        MechMusicManager.Instance.Transition(MechMusicManager.mechMusic.main_menu, 0.5f, true);
+        StubHost.RunFor(0.6f);
+        Assert.Equal(0.5f, source.volume);
         MenuTests.Tap(FrontMenu.Instance.optionButton.endPos);
         StubHost.RunFor(0.2f);
         Assert.Equal(0f, source.volume);
@@ -106,11 +122,22 @@ public class LoadingMusicTests
         MechMusicManager.Instance.Transition(MechMusicManager.mechMusic.selection_menu, 1);
         StubHost.RunFor(0.4f);
         Assert.Empty(MechMusicManager.Instance.sources);
+        MechMusicManager.Instance.StopMusicFade(1);
         MenuTests.Tap(FrontMenu.Instance.optionButton.endPos);
         StubHost.RunFor(0.6f);
         Assert.True(SavesLoader.data.musicEnabled);
         Assert.Equal(MechMusicManager.mechMusic.selection_menu, MechMusicManager.Instance.currentAudioSource.music);
         Assert.True(MechMusicManager.Instance.currentAudioSource.source.volume > 0.4f);
+
+        // Music asked for while off, and already made before, becomes current when music is back.
+        MechMusicManager.Instance.Transition(MechMusicManager.mechMusic.main_menu, 0.5f);
+        StubHost.RunFor(0.6f);
+        MenuTests.Tap(FrontMenu.Instance.optionButton.endPos);
+        StubHost.RunFor(0.2f);
+        MechMusicManager.Instance.Transition(MechMusicManager.mechMusic.selection_menu, 0.5f);
+        MenuTests.Tap(FrontMenu.Instance.optionButton.endPos);
+        StubHost.RunFor(0.2f);
+        Assert.Equal(MechMusicManager.mechMusic.selection_menu, MechMusicManager.Instance.currentAudioSource.music);
     }
 
     [Fact]
