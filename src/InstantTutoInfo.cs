@@ -118,9 +118,8 @@ public class InstantTutoInfo : MechMonoBehaviour
 
 	void Update()
 	{
-		// The gamepad path skips the timing and text-finished checks, and it runs even after
-		// isDone.
-		if (GamepadManager.Instance.GetButtonDown (GamepadManager.Control.A) && tutoStarted)
+		// The gamepad path skips the timing and text-finished checks; it stops once isDone.
+		if (GamepadManager.Instance.GetButtonDown (GamepadManager.Control.A) && tutoStarted && !isDone)
         {
             OnClick();
         }

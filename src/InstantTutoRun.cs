@@ -47,9 +47,9 @@ public class InstantTutoRun : MechMonoBehaviour
 	{
 		isDone = false;
 		tutoStarted = false;
-		// Stopping by name only affects coroutines started with a string, so one started with
-		// StartCoroutine(Start()) keeps running and can run twice after a death.
-		StopCoroutine ("Start");
+		// Start is the only coroutine here, and one restarted with StartCoroutine(Start()) cannot be
+		// stopped by name, so all are stopped.
+		StopAllCoroutines ();
 		StartCoroutine (Start ());
 	}
 	void OnMechPause()

@@ -55,8 +55,13 @@ public class TutoOverlay : MonoBehaviour {
 	}
 	public void ShowRunHand(bool e)
 	{
-		// Both branches do the same thing.
+		// Without a gamepad the run hand shows too, its animation looping while it is shown.
 		if(!GamepadManager.Instance.GamepadConnected){
+			runHandRenderer.enabled = e;
+			if(e){
+				StopCoroutine ("runHandAnim");
+				StartCoroutine ("runHandAnim");
+			}
 			leftFilter.enabled = e;
 			rightFilter.enabled = e;
 		}
@@ -123,8 +128,9 @@ public class TutoOverlay : MonoBehaviour {
 				line++;
 				if(line >= textLines.Length){
 					Debug.Log("Not enought lines for tutorial");
-					// Ends the coroutine with finishDisplayed still false, so prompts waiting for
-					// the text never see it finish.
+					// The rest of the text is dropped and it counts as finished, so prompts waiting
+					// for it can still be dismissed.
+					finishDisplayed = true;
 					yield break;
 				}
 				current = textLines[line];

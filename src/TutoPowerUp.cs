@@ -91,6 +91,9 @@ public class TutoPowerUp : MechMonoBehaviour
 		mechIn = true;
 	}
 	void OnTriggerExit(Collider collider){
-		mechIn = false;
+		// The tutorial starts without an entry, so no exit takes mechIn away while it shows.
+		if (!tutoStarted || isDone) {
+			mechIn = false;
+		}
 	}
 }

@@ -66,7 +66,7 @@ public class TutoPowerUp2 : MechMonoBehaviour
 	{
 		// Only a release on the highlighted button counts; no mechIn or waitingTime gate applies
 		// here.
-		if(mechController.tutoOverlay.hasFinishDisplayText() && go == button){
+		if(tutoStarted && !isDone && mechController.tutoOverlay.hasFinishDisplayText() && go == button){
 			mechController.tutoPause = false;
 			mechController.tutoOverlay.ShowValidHand(false);
 			mechController.tutoOverlay.enabled = false;

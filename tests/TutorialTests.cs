@@ -76,6 +76,66 @@ public class TutorialTests
     }
 
     [Fact]
+    public void InfoZoneGoesOnAtPadAOnceAndLeavesTheJumpPromptToItsOwnInput()
+    {
+        LoadWithJumpZone();
+        Input.SetJoystickNames("pad");
+        var go = new GameObject("TutoInfo");
+        go.transform.position = new Vector3(2, 1, 0);
+        go.SetActive(false);
+        go.AddComponent<BoxCollider>().isTrigger = true;
+        var info = go.AddComponent<InstantTutoInfo>();
+        info.textID = "TUTO_TV";
+        info.sprites = new SpriteRenderer[0];
+        go.SetActive(true);
+        level.HoldRun(1f);
+        Assert.True(StubHost.RunUntil(() => mech.tutoPause, 100));
+        Assert.True(StubHost.RunUntil(mech.tutoOverlay.hasFinishDisplayText, 200));
+        PressA();
+        Assert.True(info.isDone);
+        Assert.False(mech.tutoPause);
+
+        Assert.True(StubHost.RunUntil(() => zone.tutoStarted, 100));
+        PressA();
+        Assert.True(mech.tutoPause);
+        Assert.True(mech.tutoOverlay.enabled);
+    }
+
+    static void PressA()
+    {
+        Input.SetButton("Joystick A", true);
+        StubHost.Frame();
+        Input.SetButton("Joystick A", false);
+        StubHost.Frame();
+    }
+
+    [Fact]
+    public void PowerUpTutorialOfItsLevelGoesOnAtATapAfterATextLongerThanItsLines()
+    {
+        StubHost.Reset();
+        level = ExampleLevel.Load(1, 3);
+        var go = new GameObject("TutoPowerUp");
+        go.transform.position = new Vector3(3, 3, 0);
+        go.SetActive(false);
+        go.AddComponent<BoxCollider>().isTrigger = true;
+        var tuto = go.AddComponent<TutoPowerUp>();
+        tuto.sprites = go.AddComponent<RendererGroup>();
+        tuto.text = string.Concat(System.Linq.Enumerable.Repeat("Tap a power to use it. ", 12));
+        go.SetActive(true);
+        Assert.True(level.mech.tutoPause);
+        var crate = new GameObject("Crate");
+        crate.transform.position = new Vector3(3, 3, 0);
+        crate.AddComponent<BoxCollider>();
+        crate.AddComponent<Rigidbody>();
+
+        Assert.True(StubHost.RunUntil(level.mech.tutoOverlay.hasFinishDisplayText, 400));
+        Assert.True(crate.transform.position.y < 1.5f);
+        level.Jump();
+        Assert.True(tuto.isDone);
+        Assert.False(level.mech.tutoPause);
+    }
+
+    [Fact]
     public void TutoTextTakesTheVariantOfTheControlsInUseElseThePlainId()
     {
         StubHost.Reset();
