@@ -28,8 +28,6 @@ public class MechMultiTouchControl1 : MechMonoBehaviour
     InputManager.imTouch currentJoyTouch;
     InputManager.imTouch currentJumpTouch;
 
-    static InputManager.imTouch.touchMove qu;
-
     /// <summary>
     /// Pixel distance scaled by screen width, e.g. 1000 px wide × 0.005 = 5 px.
     /// </summary>
