@@ -40,8 +40,8 @@ public class CircuitElectrick : MonoBehaviour
             // Same lookup-or-create rule as linksFather, for the "WayPoints" child.
             if (_wayPointsFather == null)
             {
-                Transform linksTransform = transform.FindChild("WayPoints");
-                if (linksTransform == null)
+                Transform wayPointsTransform = transform.FindChild("WayPoints");
+                if (wayPointsTransform == null)
                 {
                     _wayPointsFather = new GameObject("WayPoints");
                     _wayPointsFather.transform.parent = transform;
@@ -49,7 +49,7 @@ public class CircuitElectrick : MonoBehaviour
                 }
                 else
                 {
-                    _wayPointsFather = linksTransform.gameObject;
+                    _wayPointsFather = wayPointsTransform.gameObject;
                 }
             }
             return _wayPointsFather;
