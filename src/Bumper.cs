@@ -65,7 +65,7 @@ public class Bumper : MechMonoBehaviour
         float currentTime = 0;
         // The descent takes 0.2 s less than reloadTime, leaving that margin before the next bump;
         // a reloadTime of 0.2 or less makes this zero or negative.
-        float reloadtime = reloadTime - 0.2f;
+        float descentTime = reloadTime - 0.2f;
         float yDif = bumperTop.transform.position.y - mech.transform.position.y;
         bumperAnimator.SetBool("Bumping", true);
         // Keeps the top at its starting offset from the mech until it passes bumperHeight, or
@@ -81,10 +81,10 @@ public class Bumper : MechMonoBehaviour
 
         //Down after delay
         currentTime = 0;
-        while (currentTime < reloadtime)
+        while (currentTime < descentTime)
         {
             Vector3 pos = bumperTop.transform.localPosition;
-            pos.y = Mathf.Lerp(bumperHeight, 0, currentTime / reloadtime);
+            pos.y = Mathf.Lerp(bumperHeight, 0, currentTime / descentTime);
             bumperTop.transform.localPosition = pos;
             yield return null;
             currentTime += Time.deltaTime;
