@@ -127,8 +127,8 @@ public class LianeScript : MechMonoBehaviour {
 			if (lianeDir > 0)
 				newSpeedCurve = 120 - newSpeedCurve;
 
-			float calc = speed * Time.deltaTime * lianeDir * speedCurve.Evaluate(newSpeedCurve/ 120);
-			transform.RotateAround(transform.forward, calc);
+			float angle = speed * Time.deltaTime * lianeDir * speedCurve.Evaluate(newSpeedCurve/ 120);
+			transform.RotateAround(transform.forward, angle);
 
 			isOriginRot = false;
 
@@ -151,9 +151,9 @@ public class LianeScript : MechMonoBehaviour {
 				if (!originBackLastLeft)
 					originBackSpeed /= 2;
 
-				float calc2 = Mathf.Abs(transform.localEulerAngles.z - 360);
+				float angleFromRest = Mathf.Abs(transform.localEulerAngles.z - 360);
 				
-				originBackSpeed += calc2 * Time.deltaTime;
+				originBackSpeed += angleFromRest * Time.deltaTime;
 
 				originBackLastLeft = true;
 			}				
@@ -162,9 +162,9 @@ public class LianeScript : MechMonoBehaviour {
 				if (originBackLastLeft)
 					originBackSpeed /= 2;
 
-				float calc = transform.localEulerAngles.z;
+				float angleFromRest = transform.localEulerAngles.z;
 
-				originBackSpeed -= calc * Time.deltaTime;
+				originBackSpeed -= angleFromRest * Time.deltaTime;
 
 				originBackLastLeft = false;
 			}
@@ -289,15 +289,15 @@ public class LianeScript : MechMonoBehaviour {
 		originBackSpeed = 0;
 
 		if (transform.localEulerAngles.z > 180) {
-			float calc2 = Mathf.Abs (transform.localEulerAngles.z - 360);
+			float angleFromRest = Mathf.Abs (transform.localEulerAngles.z - 360);
 		
-			originBackSpeed += calc2 * Time.deltaTime;
+			originBackSpeed += angleFromRest * Time.deltaTime;
 		
 			originBackLastLeft = true;
 		} else {
-			float calc = transform.localEulerAngles.z;
+			float angleFromRest = transform.localEulerAngles.z;
 		
-			originBackSpeed -= calc * Time.deltaTime;
+			originBackSpeed -= angleFromRest * Time.deltaTime;
 
 
 			originBackLastLeft = false;
