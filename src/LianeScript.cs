@@ -26,9 +26,9 @@ public class LianeScript : MechMonoBehaviour {
         {
             if (_ropeFather == null)
             {
-                Transform tmpTrs = transform.FindChild("Rope");
+                Transform ropeTransform = transform.FindChild("Rope");
 
-                if (tmpTrs == null)
+                if (ropeTransform == null)
                 {
                     GameObject go = new GameObject("Rope");
 
@@ -38,7 +38,7 @@ public class LianeScript : MechMonoBehaviour {
                 }
                 else
                 {
-                    _ropeFather = tmpTrs;
+                    _ropeFather = ropeTransform;
                 }
             }
 
