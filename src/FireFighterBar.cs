@@ -136,10 +136,10 @@ public class FireFighterBar : MonoBehaviour {
     {
         if ((collider.transform.tag == "Hero"))
         {
-            MechController tmpC = collider.GetComponent<MechController>();
-            if (tmpC != null)
+            MechController mech = collider.GetComponent<MechController>();
+            if (mech != null)
             {
-                currentMech = tmpC;
+                currentMech = mech;
                 BeginBar();
             }
         }
@@ -149,10 +149,10 @@ public class FireFighterBar : MonoBehaviour {
     {
         if ((collider.transform.tag == "Hero"))
         {
-            MechController tmpC = collider.GetComponent<MechController>();
+            MechController mech = collider.GetComponent<MechController>();
             // Only the hero that grabbed this pole is released; a refused grab has already left
             // currentMech null.
-            if (tmpC == currentMech)
+            if (mech == currentMech)
             {
                 EndBar();
                 currentMech = null;
