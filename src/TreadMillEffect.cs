@@ -45,8 +45,8 @@ public class TreadMillEffect : MechMonoBehaviour {
 	{
 		// The sign of -force / 3 sets the belt direction; for example a force of 6 gives -2, so
 		// the top belt sits at 0 degrees and each wheel spins at -1.
-		float sign = treadMillForce / -3f;
-		if(sign > 0)
+		float beltSpeed = treadMillForce / -3f;
+		if(beltSpeed > 0)
 		{
 			foreach(Transform t in beltTop)
 				t.localEulerAngles = new Vector3(0,0,180);	
@@ -61,8 +61,8 @@ public class TreadMillEffect : MechMonoBehaviour {
 				t.localEulerAngles = new Vector3(0,0,180);
 		}
 		
-		sourceRotate.SetAnimationSpeed(sign/2);
-		receptionRotate.SetAnimationSpeed(sign/2);
+		sourceRotate.SetAnimationSpeed(beltSpeed/2);
+		receptionRotate.SetAnimationSpeed(beltSpeed/2);
 	}
 
 	void OnTriggerEnter(Collider collider) {
