@@ -15,7 +15,7 @@ public class MiniTVGenerator : MonoBehaviour
 
     public void SendTV(Vector3 pos, Action action)
     {
-        StartCoroutine(SendTVAt((GameObject)Instantiate(tvSprite, source.position, Quaternion.identity), pos, moveSpeed, action));
+        StartCoroutine(SendTVAt(Instantiate(tvSprite, source.position, Quaternion.identity), pos, moveSpeed, action));
     }
 
     private IEnumerator SendTVAt(GameObject go, Vector3 pos, float speed, Action actionEnd)
