@@ -64,11 +64,9 @@ public class BossBehaviour : MechMonoBehaviour
 		public Vector3 getViewPortIntersection()
 		{
 			Vector3 checkPoint = _origin + dir * Length;
-			// The names are swapped: isDestInFoV tests the origin and isOriginInFov tests the end
-			// point.
-			bool isDestInFoV = MathUtilities.isInFoV(_origin, 0f);
-			bool isOriginInFov = MathUtilities.isInFoV(checkPoint, 0f);
-			if (isDestInFoV == false && isOriginInFov == true)
+			bool isOriginInFoV = MathUtilities.isInFoV(_origin, 0f);
+			bool isDestInFoV = MathUtilities.isInFoV(checkPoint, 0f);
+			if (isOriginInFoV == false && isDestInFoV == true)
 			{
 				// Walks at most 1000 steps of 3 units, so the search stops after 3000 units even
 				// if the view is never reached.
