@@ -219,16 +219,16 @@ public class BossCapaMissile : BossCapa
 		{
 			if (vec.y > 0)
 			{
-				// 57.29578 is degrees per radian; the result is in the range 0 to 360.
-				return 57.29578f * Mathf.Acos(vec.x);
+				// The result is in the range 0 to 360.
+				return Mathf.Rad2Deg * Mathf.Acos(vec.x);
 			}
-			return 360 - 57.29578f * Mathf.Asin(-vec.y);
+			return 360 - Mathf.Rad2Deg * Mathf.Asin(-vec.y);
 		}
 		if (vec.y > 0)
 		{
-			return 180 - 57.29578f * Mathf.Acos(-vec.x);
+			return 180 - Mathf.Rad2Deg * Mathf.Acos(-vec.x);
 		}
-		return 180 + 57.29578f * Mathf.Asin(-vec.y);
+		return 180 + Mathf.Rad2Deg * Mathf.Asin(-vec.y);
 	}
 
 	private enum missileState
