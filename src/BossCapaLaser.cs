@@ -255,7 +255,7 @@ public class BossCapaLaser : BossCapa
 
         for (int i = 0; i < laserRange; i++)
         {
-            GameObject go = Instantiate(laserSpritePrefab) as GameObject;
+            GameObject go = Instantiate(laserSpritePrefab);
             go.transform.parent = laserParent;
             go.transform.localPosition = new Vector3(i, 0f, 0f);
             laserAnimatorTab[i] = go.GetComponent<Animator>();

@@ -182,7 +182,7 @@ public class BossCapaMissile : BossCapa
 			// The first missile leaves at once, because lastMissileTime was set to 0.
 			if (lastMissileTime <= 0)
 			{
-				GameObject tempMissile = Instantiate(missile, canon.transform.position, this.missile.transform.rotation) as GameObject;
+				GameObject tempMissile = Instantiate(missile, canon.transform.position, this.missile.transform.rotation);
 				MissileBehaviour behaviour = tempMissile.GetComponent<MissileBehaviour>();
 				if (behaviour == null)
 				{

@@ -61,7 +61,7 @@ public class ShoterEnemy : MechMonoBehaviour {
 	
 	public void Shot()
 	{
-		ShoterEnemyBullet b = (Instantiate(bullet.gameObject) as GameObject).GetComponent<ShoterEnemyBullet>();
+		ShoterEnemyBullet b = Instantiate(bullet.gameObject).GetComponent<ShoterEnemyBullet>();
 		// Aimed from the turret's own position, not the muzzle, and fixed at firing; the bullet
 		// does not track.
 		b.dir = (mechController.transform.position - transform.position).normalized;
