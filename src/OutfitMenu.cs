@@ -184,9 +184,6 @@ public class OutfitMenu : MonoBehaviour
         Renderer prevRenderer = prevButton.GetComponent<Renderer>();
         Renderer nextRenderer = nextButton.GetComponent<Renderer>();
 
-        bool prevRendererWasEnabled = prevRenderer.enabled;
-        bool nextRendererWasEnabled = nextRenderer.enabled;
-
         // Arrows are hidden, not disabled, at the ends of the 0 to 7 range.
         prevRenderer.enabled = !(currentSkin == 0);
         nextRenderer.enabled = !(currentSkin == 7);
