@@ -44,11 +44,7 @@ public class GoogleAnalyticsMech : MonoBehaviour
 	/// </summary>
 	private long GetLevelNumber(string levelName)
 	{
-		string numb = levelName.Replace("-", string.Empty);
-
-		long numLong = long.Parse(numb);
-
-		return numLong;
+		return long.Parse(levelName.Replace("-", string.Empty));
 	}
 	
 	private void OnEndLevel()
