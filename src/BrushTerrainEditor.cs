@@ -104,9 +104,7 @@ public class BrushPaintingPreview : MonoBehaviour
 	public void	RemovePoint(int x, int y)
 	{
 		// Creates the tile if absent; a tile left empty destroys itself.
-		BrushPreviewMesh gbpm = getPreviewMesh(x, y);
-	
-		gbpm.RemovePoint(x, y);
+		getPreviewMesh(x, y).RemovePoint(x, y);
 		
 		updated = false;
 	}
