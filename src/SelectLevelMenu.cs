@@ -134,9 +134,9 @@ public class SelectLevelMenu : MonoBehaviour
 		
 		// Saved levels are numbered across worlds, ten per world; 23 becomes world 2, level 3
 		// (both zero-based).
-		while (currentLevel > 9)
+		while (currentLevel >= SavesLoader.LEVEL_COUNT)
 		{
-			currentLevel -= 10;
+			currentLevel -= SavesLoader.LEVEL_COUNT;
 			currentWorld++;	
 		}
 		
