@@ -84,7 +84,7 @@ public class InstantTutoRun : MechMonoBehaviour
 	}
 	private void OnClick()
 	{
-		forceJumpCoroutine();
+		LockJumpIfNotAllowed();
 		mechController.tutoPause = false;
 		if(hideSprite){
 			foreach(SpriteRenderer sr in sprites){
@@ -139,9 +139,9 @@ public class InstantTutoRun : MechMonoBehaviour
 		StopAllCoroutines ();
 	}
 	/// <summary>
-	/// Despite its name this runs once and only sets the vertical lock; it is not a coroutine.
+	/// Runs once and only sets the vertical lock; it is not a coroutine.
 	/// </summary>
-	void forceJumpCoroutine()
+	void LockJumpIfNotAllowed()
 	{
 		if (!canJumpAfter) {
 			mechController.multiTouchControl.yAxisOverride = -1f;
