@@ -13,7 +13,7 @@ public class LoadingScript : MonoBehaviour {
     {        
         if (_instance == null)
         {
-            GameObject LoadingObject = Instantiate(Resources.Load<GameObject>("LoadingScreen")) as GameObject;
+            GameObject LoadingObject = Instantiate(Resources.Load<GameObject>("LoadingScreen"));
             _instance = LoadingObject.GetComponent<LoadingScript>();
             LoadingObject.transform.position = new Vector3(0f, 0f, 20f);        
         }

@@ -28,7 +28,7 @@ public class MechMusicManager : MonoBehaviour
                 _instance = FindObjectOfType(typeof(MechMusicManager)) as MechMusicManager;
                 if (_instance == null)
                 {
-                    _instance = (Instantiate(Resources.Load<GameObject>("MusicManager")) as GameObject).GetComponent<MechMusicManager>();
+                    _instance = Instantiate(Resources.Load<GameObject>("MusicManager")).GetComponent<MechMusicManager>();
                     DontDestroyOnLoad(_instance.gameObject);
                 }
             }
