@@ -14,8 +14,7 @@ public class pubScreenMenu : MonoBehaviour
         // activates it.
         asyncOp = Application.LoadLevelAsync(nextScene);
         InputManager.ClickDownEvent += OnClickDown;
-        // -1 is SleepTimeout.NeverSleep, which keeps the screen from dimming.
-        Screen.sleepTimeout = -1;
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
         asyncOp.allowSceneActivation = false;
         // Static, so the splash plays once per run. Later visits go straight to the fade.
         if (!showed)
